@@ -1,0 +1,66 @@
+using UnityEngine;
+
+namespace Game.Gameplay
+{
+	/// <summary>
+	/// Replays each finished child effect while running. The effects are active from start and
+	/// turned off when StartEffect is called.
+	/// </summary>
+	public class NPCChainSaw : BaseBehaviour
+	{
+		private GameplayEffect[] m_Effects;
+
+		private bool m_IsEffectRunning;
+
+		public void StartEffect()
+		{
+			m_IsEffectRunning = true;
+			
+			SetEffectActive(false);
+		}
+
+		public void StopEffect()
+		{
+			m_IsEffectRunning = false;
+		}
+
+		protected override void OnStart()
+		{
+			base.OnStart();
+
+			m_Effects = GetComponentsInChildren<GameplayEffect>();
+			
+			SetEffectActive(true);
+		}
+
+		protected override void OnUpdate()
+		{
+			base.OnUpdate();
+
+			if (!m_IsEffectRunning)
+			{
+				return;
+			}
+			
+			for (int i = 0; i < m_Effects.SafeLength(); i++)
+			{
+				GameplayEffect e = m_Effects[i];
+				
+				if (!e.IsFinished)
+				{
+					continue;
+				}
+
+				e.Activate();
+			}
+		}
+
+		private void SetEffectActive(bool active)
+		{
+			for (int i = 0; i < m_Effects.SafeLength(); i++)
+			{
+				m_Effects[i].SetActive(active);
+			}
+		}
+	}
+}
