@@ -44,7 +44,7 @@ namespace Game.Gameplay
                 return;
             }
 
-            m_Interaction.RemoteInteraction();
+            m_Interaction.RemoteInteraction(null);
         }
 
         //--------------------------------------------------------------

@@ -308,7 +308,7 @@ namespace Game.Gameplay {
         return;
       }
 
-      Audio.PlayClip(m_LoopSound, loop: true);
+      Audio.PlayClip(m_LoopSound, isLoop: true);
     }
 
     private void StopLoopSound() {

@@ -1,0 +1,9 @@
+/*
+ * The trigger callback an HDK_AISensor relays to its state machine.
+ */
+public enum AITriggerEventType
+{
+    Enter,
+    Stay,
+    Exit
+}

@@ -1,0 +1,30 @@
+// Stand-in for UnityEngine.Application, Cursor and SystemLanguage (Unity engine): values fed by EngineHost.
+namespace UnityEngine
+{
+    public enum SystemLanguage
+    {
+        Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese,
+        Finnish, French, German, Greek, Hebrew, Hungarian, Icelandic, Indonesian, Italian, Japanese, Korean, Latvian, Lithuanian,
+        Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish, Swedish, Thai, Turkish,
+        Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown
+    }
+
+    public static class Application
+    {
+        public static string identifier => "com.example.house";
+        public static bool isMobilePlatform => EngineHost.IsMobilePlatform;
+        public static SystemLanguage systemLanguage => EngineHost.SystemLanguage;
+        public static bool isPlaying => true;
+        public static void Quit() => EngineHost.QuitRequested = true;
+        public static void OpenURL(string url) => EngineHost.Output.WriteLine("open URL " + url);
+    }
+
+    public enum CursorLockMode { None, Locked, Confined }
+
+    public static class Cursor
+    {
+        public static CursorLockMode lockState { get; set; }
+        public static bool visible { get; set; } = true;
+        internal static void Reset() { lockState = CursorLockMode.None; visible = true; }
+    }
+}

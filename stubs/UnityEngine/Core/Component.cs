@@ -1,0 +1,127 @@
+// Stand-in for UnityEngine.Component, Behaviour and MonoBehaviour (Unity engine): component access, enabling, coroutines and Invoke.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Component : Object
+    {
+        internal GameObject m_GameObject;
+        internal bool m_EngineEnabled;
+        internal bool m_Destroying;
+
+        public GameObject gameObject => m_GameObject;
+        public Transform transform => m_GameObject?.m_Transform;
+        public string tag { get => m_GameObject.tag; set => m_GameObject.tag = value; }
+        public bool CompareTag(string tag) => m_GameObject.CompareTag(tag);
+        internal override string GetName() => m_GameObject?.name ?? m_Name;
+        internal override void SetName(string value) { if (m_GameObject != null) m_GameObject.name = value; else m_Name = value; }
+
+        // Hooks for stand-in components: active+enabled starts / stops, destroyed.
+        internal virtual void OnEngineEnable() { }
+        internal virtual void OnEngineDisable() { }
+        internal virtual void OnEngineDestroy() { }
+
+        public T GetComponent<T>() => m_GameObject.GetComponent<T>();
+        public Component GetComponent(Type type) => m_GameObject.GetComponent(type);
+        public Component GetComponent(string type) => m_GameObject.GetComponent(type);
+        public bool TryGetComponent<T>(out T component) => m_GameObject.TryGetComponent(out component);
+        public T[] GetComponents<T>() => m_GameObject.GetComponents<T>();
+        public void GetComponents<T>(List<T> results) => m_GameObject.GetComponents(results);
+        public Component[] GetComponents(Type type) => m_GameObject.GetComponents(type);
+        public T GetComponentInChildren<T>(bool includeInactive = false) => m_GameObject.GetComponentInChildren<T>(includeInactive);
+        public Component GetComponentInChildren(Type type, bool includeInactive = false) => m_GameObject.GetComponentInChildren(type, includeInactive);
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => m_GameObject.GetComponentsInChildren<T>(includeInactive);
+        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) => m_GameObject.GetComponentsInChildren(includeInactive, results);
+        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => m_GameObject.GetComponentsInChildren(type, includeInactive);
+        public T GetComponentInParent<T>(bool includeInactive = false) => m_GameObject.GetComponentInParent<T>(includeInactive);
+        public T[] GetComponentsInParent<T>(bool includeInactive = false) => m_GameObject.GetComponentsInParent<T>(includeInactive);
+    }
+
+    public class Behaviour : Component
+    {
+        internal bool m_Enabled = true;
+
+        public bool enabled
+        {
+            get => m_Enabled;
+            set
+            {
+                if (m_Enabled == value) return;
+                m_Enabled = value;
+                if (m_GameObject != null && m_GameObject.m_Registered) Engine.Refresh(this);
+            }
+        }
+
+        public bool isActiveAndEnabled => m_Enabled && !m_Destroyed && m_GameObject != null && m_GameObject.activeInHierarchy;
+    }
+
+    public class MonoBehaviour : Behaviour
+    {
+        internal bool m_Awoken, m_Started, m_StartQueued;
+        internal readonly List<Coroutine> m_Coroutines = new List<Coroutine>();
+
+        public static void print(object message) => Debug.Log(message);
+
+        #region Coroutines
+        public Coroutine StartCoroutine(IEnumerator routine)
+        {
+            if (routine == null) throw new NullReferenceException("routine is null");
+            if (!m_GameObject.activeInHierarchy)
+            {
+                Debug.LogError($"Coroutine couldn't be started because the game object '{name}' is inactive!");
+                return null;
+            }
+            var c = new Coroutine(this, routine);
+            m_Coroutines.Add(c);
+            Engine.s_Coroutines.Add(c);
+            c.Step();
+            return c;
+        }
+
+        public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
+        public Coroutine StartCoroutine(string methodName, object value)
+        {
+            var m = Engine.FindMethod(GetType(), methodName, value?.GetType(), value != null);
+            if (m == null) return null;
+            var c = StartCoroutine((IEnumerator)m.Invoke(this, value == null ? null : new[] { value }));
+            if (c != null) c.m_MethodName = methodName;
+            return c;
+        }
+
+        public void StopCoroutine(Coroutine routine)
+        {
+            if (routine == null) throw new NullReferenceException("routine is null");
+            routine.Stop();
+        }
+
+        public void StopCoroutine(IEnumerator routine)
+        {
+            foreach (var c in m_Coroutines.ToArray())
+                if (c.m_Root == routine) c.Stop();
+        }
+
+        public void StopCoroutine(string methodName)
+        {
+            foreach (var c in m_Coroutines.ToArray())
+                if (c.m_MethodName == methodName) c.Stop();
+        }
+
+        public void StopAllCoroutines()
+        {
+            foreach (var c in m_Coroutines.ToArray()) c.Stop();
+        }
+        #endregion
+
+        #region Invoke
+        public void Invoke(string methodName, float time) => Engine.s_Invokes.Add(new Engine.InvokeEntry(this, methodName, Time.time + time, -1f));
+        public void InvokeRepeating(string methodName, float time, float repeatRate) =>
+            Engine.s_Invokes.Add(new Engine.InvokeEntry(this, methodName, Time.time + time, repeatRate));
+        public void CancelInvoke() => Engine.s_Invokes.RemoveAll(e => ReferenceEquals(e.Owner, this));
+        public void CancelInvoke(string methodName) => Engine.s_Invokes.RemoveAll(e => ReferenceEquals(e.Owner, this) && e.Method == methodName);
+        public bool IsInvoking() => Engine.s_Invokes.Exists(e => ReferenceEquals(e.Owner, this));
+        public bool IsInvoking(string methodName) => Engine.s_Invokes.Exists(e => ReferenceEquals(e.Owner, this) && e.Method == methodName);
+        #endregion
+    }
+}

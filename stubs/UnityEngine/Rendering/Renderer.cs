@@ -1,0 +1,141 @@
+// Stand-in for UnityEngine renderers, meshes, materials, shaders, textures and sprites (Unity engine): data only, nothing is drawn.
+namespace UnityEngine
+{
+    public class Shader : Object
+    {
+        public static Shader Find(string name) { return new Shader { name = name }; }
+    }
+
+    public class Texture : Object
+    {
+        public virtual int width { get; set; }
+        public virtual int height { get; set; }
+    }
+
+    public class Texture2D : Texture
+    {
+        public Texture2D(int width, int height)
+        {
+            this.width = width;
+            this.height = height;
+        }
+    }
+
+    public class Sprite : Object
+    {
+        public Texture2D texture { get; private set; }
+        public Rect rect { get; private set; }
+        public Vector2 pivot { get; private set; }
+
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
+        {
+            return new Sprite { texture = texture, rect = rect, pivot = pivot, name = texture != null ? texture.name : "" };
+        }
+    }
+
+    public class Material : Object
+    {
+        public Shader shader;
+        public Color color = Color.white;
+        public Texture mainTexture;
+
+        public Material(Shader shader)
+        {
+            this.shader = shader;
+            name = shader != null ? shader.name : "";
+        }
+
+        public Material(Material source)
+        {
+            shader = source.shader;
+            name = source.name;
+            color = source.color;
+            mainTexture = source.mainTexture;
+        }
+    }
+
+    public class Mesh : Object
+    {
+        public Vector3[] vertices = new Vector3[0];
+        public int[] triangles = new int[0];
+        public Bounds bounds = new Bounds(Vector3.zero, Vector3.one);
+
+        public void RecalculateBounds()
+        {
+            if (vertices.Length == 0) { bounds = new Bounds(Vector3.zero, Vector3.zero); return; }
+            Bounds b = new Bounds(vertices[0], Vector3.zero);
+            foreach (Vector3 v in vertices) { b.Encapsulate(v); }
+            bounds = b;
+        }
+    }
+
+    public class MeshFilter : Component
+    {
+        public Mesh sharedMesh;
+    }
+
+    public class Renderer : Component
+    {
+        public bool enabled = true;
+        public Material[] sharedMaterials = new Material[0];
+        private bool m_Instanced;
+
+        public Material sharedMaterial
+        {
+            get { return sharedMaterials.Length > 0 ? sharedMaterials[0] : null; }
+            set
+            {
+                if (sharedMaterials.Length == 0) { sharedMaterials = new Material[1]; }
+                sharedMaterials[0] = value;
+                m_Instanced = false;
+            }
+        }
+
+        // As in the engine, the first use of material gives this renderer its own copy.
+        public Material material
+        {
+            get
+            {
+                if (!m_Instanced)
+                {
+                    Material shared = sharedMaterial;
+                    Material own = shared != null ? new Material(shared) { name = shared.name + " (Instance)" } : new Material((Shader)null) { name = "Default (Instance)" };
+                    sharedMaterial = own;
+                    m_Instanced = true;
+                }
+                return sharedMaterials[0];
+            }
+            set { sharedMaterial = value; m_Instanced = true; }
+        }
+
+        public Material[] materials
+        {
+            get
+            {
+                Material first = material;
+                return sharedMaterials;
+            }
+            set { sharedMaterials = value ?? new Material[0]; m_Instanced = sharedMaterials.Length > 0; }
+        }
+
+        // World box of the MeshFilter's mesh, or of a unit cube on the object's transform.
+        public Bounds bounds
+        {
+            get
+            {
+                MeshFilter filter = GetComponent<MeshFilter>();
+                Mesh mesh = filter != null ? filter.sharedMesh : null;
+                return mesh != null ? Collider.LocalBoxToWorld(transform, mesh.bounds.center, mesh.bounds.size)
+                                    : Collider.LocalBoxToWorld(transform, Vector3.zero, Vector3.one);
+            }
+        }
+    }
+
+    public class MeshRenderer : Renderer
+    {
+    }
+
+    public class SkinnedMeshRenderer : Renderer
+    {
+    }
+}
