@@ -101,7 +101,13 @@ public abstract class HDK_AIStateMachine : MonoBehaviour
         VisualThreat.Clear();
         AudioThreat.Clear();
         m_Target.Clear();
+    }
 
+    /// <summary>
+    /// The sensors are handed this machine once every object is in place.
+    /// </summary>
+    private void Start()
+    {
         foreach (HDK_AISensor sensor in GetComponentsInChildren<HDK_AISensor>(true))
         {
             sensor.parentStateMachine = this;

@@ -405,7 +405,13 @@ public class HDK_AIZombieStateMachine : HDK_AIStateMachine
 
         m_IsInitialized = true;
         m_Health = m_MaxHealth;
+    }
 
+    /// <summary>
+    /// Done on the first state change, once every component is on the GameObject.
+    /// </summary>
+    private void RegisterStates()
+    {
         foreach (HDK_AIZombieState state in GetComponents<HDK_AIZombieState>())
         {
             AIStateType type = state.GetStateType();
@@ -421,6 +427,11 @@ public class HDK_AIZombieStateMachine : HDK_AIStateMachine
 
     private void EnterState(AIStateType type)
     {
+        if (m_States.Count == 0)
+        {
+            RegisterStates();
+        }
+
         HDK_AIZombieState state;
         if (!m_States.TryGetValue(type, out state))
         {
@@ -432,6 +443,8 @@ public class HDK_AIZombieStateMachine : HDK_AIStateMachine
             m_CurrentState.OnExitState();
         }
 
+        // A new state hears about a target it already stands at.
+        m_IsTargetReached = false;
         m_CurrentState = state;
         m_CurrentStateType = type;
         m_CurrentState.OnEnterState();

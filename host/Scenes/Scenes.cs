@@ -13,6 +13,9 @@ namespace Host
         public static void RegisterAll()
         {
             EngineHost.RegisterScene(StartScreen, BuildStartScreen);
+            EngineHost.RegisterScene(NintendoStartScene, BuildNintendoStartScene);
+            EngineHost.RegisterScene(House, BuildHouse);
+            EngineHost.RegisterScene(Samples, BuildSamples);
         }
     }
 }
