@@ -16,7 +16,7 @@ namespace Host
         private static void BuildSamples()
         {
             // K1: the HDK extras. The camera is named "Camera" and the player "Player" for HDK_Billboard.
-            GameObject cameraObject = Object("Camera", null, typeof(Camera), typeof(AudioListener));
+            GameObject cameraObject = Object("Camera", null, typeof(Camera));
             cameraObject.tag = "MainCamera";
             cameraObject.transform.position = new Vector3(25f, 40f, 0f);
             cameraObject.transform.rotation = Quaternion.Euler(65f, 0f, 0f);
@@ -51,7 +51,7 @@ namespace Host
             radio.loop = true;
             Add<AudioDetective>("AudioDetective");
 
-            Transform hud = Object("HUD", null, typeof(Canvas)).transform;
+            Transform hud = Object("HUD").transform;
             Label("itemInteraction", hud, "");
             Text hidingIcon = Label("icon_hiding", hud, "HIDING");
             hidingIcon.color = new Color(1f, 1f, 1f, 0f);

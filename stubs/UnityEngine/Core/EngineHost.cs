@@ -16,7 +16,7 @@ namespace UnityEngine
         /// <summary>Text of the IMGUI button that the host clicks; GUILayout.Button reads and clears it.</summary>
         public static string ClickedGuiButton;
 
-        /// <summary>Destroys every object and resets time, input, cursor and the quit flag; registered scenes are kept.</summary>
+        /// <summary>Destroys every object and resets time, input, cursor, the settings read and the quit flag; registered scenes are kept.</summary>
         public static void Reset()
         {
             Engine.ResetAll();
@@ -25,6 +25,7 @@ namespace UnityEngine
             Time.Reset();
             Input.Reset();
             Cursor.Reset();
+            PlayerPrefs.Reset();
             QuitRequested = false;
             IsMobilePlatform = false;
             SystemLanguage = SystemLanguage.English;
