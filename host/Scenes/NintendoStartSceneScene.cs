@@ -47,10 +47,13 @@ namespace Host
             var difficulty = Add<NintendoDifficultyView>("NintendoDifficultyView", frontendObject.transform);
             Label("TextTitle", difficulty.transform, "Choose a difficulty (Hide: extra locks, Submit: play)");
             Label("TextDescription", difficulty.transform, "");
-            Toggle("TogglePractice", difficulty.transform, "Practice");
-            Toggle("ToggleEasy", difficulty.transform, "Easy");
-            difficulty.DefaultControl = Toggle("ToggleNormal", difficulty.transform, "Normal");
-            Toggle("ToggleHard", difficulty.transform, "Hard");
+            var levels = difficulty.gameObject.AddComponent<ToggleGroup>();
+            levels.allowSwitchOff = true;
+            foreach (string level in new[] { "Practice", "Easy", "Normal", "Hard" })
+            {
+                Toggle("Toggle" + level, difficulty.transform, level).group = levels;
+            }
+            difficulty.DefaultControl = difficulty.transform.Find("ToggleNormal").GetComponent<Toggle>();
             Toggle("ToggleExtraLocks", difficulty.transform, "Extra locks");
             difficulty.ClickSound = click;
             difficulty.Set("m_ToggleSound", Sound("Toggle", 0.2f));

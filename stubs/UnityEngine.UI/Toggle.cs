@@ -12,6 +12,13 @@ namespace UnityEngine.UI
 
         [SerializeField] private bool m_IsOn;
         [SerializeField] private ToggleEvent m_OnValueChanged = new ToggleEvent();
+        [SerializeField] private ToggleGroup m_Group;
+
+        public ToggleGroup group
+        {
+            get { return m_Group; }
+            set { m_Group = value; }
+        }
 
         public ToggleEvent onValueChanged
         {
@@ -26,6 +33,11 @@ namespace UnityEngine.UI
             {
                 if (m_IsOn == value) return;
                 m_IsOn = value;
+                if (m_Group != null && IsActive())
+                {
+                    if (!m_IsOn && !m_Group.allowSwitchOff && !m_Group.AnyOtherToggleOn(this)) { m_IsOn = true; return; }
+                    if (m_IsOn) m_Group.NotifyToggleOn(this);
+                }
                 m_OnValueChanged.Invoke(m_IsOn);
             }
         }
