@@ -33,20 +33,21 @@ public class HDK_LoadingScreen : LoadingScreen {
 	private IEnumerator Load_Coroutine(string sceneName)
 	{
 		AsyncOperation loading = SceneManager.LoadSceneAsync(sceneName);
+		IScene scene = null;
+
+		// Initialized as soon as the level is in place (its Awake has created the message bus),
+		// before any of its objects updates.
+		loading.completed += operation => {
+			scene = FindScene(sceneName);
+			if(scene != null)
+				scene.Initialize();
+		};
 
 		while(!loading.isDone)
 			yield return null;
 
-		// The level creates its message bus in its own Start, on its first frame; initializing
-		// before that would lose every subscription made during Initialize.
-		yield return null;
-
-		IScene scene = FindScene(sceneName);
-
 		if(scene != null)
 		{
-			scene.Initialize();
-
 			while(!scene.IsReady)
 				yield return null;
 

@@ -241,7 +241,7 @@ namespace Host
 
             h.CameraHolder = Object("CameraHolder", go.transform).transform;
             h.CameraHolder.localPosition = new Vector3(0f, 1.6f, 0f);
-            GameObject camera = Object("Camera", h.CameraHolder, typeof(Camera), typeof(AudioListener));
+            GameObject camera = Object("Camera", h.CameraHolder, typeof(Camera));
             camera.tag = "MainCamera";
             h.Camera = camera.GetComponent<Camera>();
             Add<HDK_WeaponsManager>("Weapons", camera.transform);
@@ -259,7 +259,7 @@ namespace Host
         /// </summary>
         private static Enemy HouseEnemy(string name, HouseLayout h, System.Type pursuit)
         {
-            GameObject go = Object(name, h.Director, typeof(CapsuleCollider), typeof(NavMeshAgent), typeof(Animator), typeof(AudioSource));
+            GameObject go = Object(name, h.Director, typeof(CapsuleCollider), typeof(NavMeshAgent), typeof(Animator), typeof(AudioSource), typeof(MeshRenderer));
             go.SetActive(false);
             go.transform.position = h.EnemySpawnPoints[0].transform.position;
             var collider = go.GetComponent<CapsuleCollider>();

@@ -53,7 +53,6 @@ namespace Host
             {
                 Toggle("Toggle" + level, difficulty.transform, level).group = levels;
             }
-            difficulty.DefaultControl = difficulty.transform.Find("ToggleNormal").GetComponent<Toggle>();
             Toggle("ToggleExtraLocks", difficulty.transform, "Extra locks");
             difficulty.ClickSound = click;
             difficulty.Set("m_ToggleSound", Sound("Toggle", 0.2f));

@@ -33,8 +33,8 @@ namespace Game.GUI
 
             gameObject.SetActive(true);
 
-            m_DisplayTime = message.Delay + Time.timeSinceLevelLoad;
-            // The fade-out starts m_TextFadeTime before the end. For example, a delay of 5 at time
+            m_DisplayTime = message.DisplayTime + Time.timeSinceLevelLoad;
+            // The fade-out starts m_TextFadeTime before the end. For example, a display time of 5 at time
             // 10 gives an end of 15 and a fade start of 14.5.
             m_FadeOutTime = m_DisplayTime - m_TextFadeTime;
 

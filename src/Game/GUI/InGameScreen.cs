@@ -120,12 +120,13 @@ namespace Game.GUI
         }
 
         /// <summary>
-        /// Only gamepads open pause from the "PauseMenu" button here, and not while paralyzed or
-        /// inside a hiding place that cannot be left. Other controllers use HUDPauseControl.
+        /// Gamepads open pause from the "PauseMenu" button here, keyboard and mouse from "Cancel",
+        /// and not while paralyzed or inside a hiding place that cannot be left. Touch uses
+        /// HUDPauseControl.
         /// </summary>
         private void UpdateOptionsButton()
         {
-            if (Frontend.ControllerType != EControllerType.Gamepad)
+            if (Frontend.ControllerType != EControllerType.Gamepad && Frontend.ControllerType != EControllerType.KeyboardMouse)
             {
                 return;
             }
@@ -156,7 +157,7 @@ namespace Game.GUI
                 return;
             }
 
-            bool showOption = Input.GetButtonDown("PauseMenu");
+            bool showOption = Input.GetButtonDown(Frontend.ControllerType == EControllerType.Gamepad ? "PauseMenu" : "Cancel");
             if (showOption)
             {
                 ShowPauseMenu();

@@ -62,7 +62,6 @@ namespace Game.Gameplay
         /// </summary>
         private void Start()
         {
-            Messages.Initialize();
             var loadingScreen = FindObjectOfType<LoadingScreen>();
             if (loadingScreen == null) {
                 UserSettings.SetDifficulty(EDifficulty.DEBUG);
@@ -73,6 +72,15 @@ namespace Game.Gameplay
             }
 
             
+        }
+
+        /// <summary>
+        /// The message bus is created as the level loads, so a loader may initialize the scene
+        /// before its Start.
+        /// </summary>
+        private void Awake()
+        {
+            Messages.Initialize();
         }
 
         private void OnDestroy()

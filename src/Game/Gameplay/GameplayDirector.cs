@@ -153,6 +153,7 @@ namespace Game.Gameplay
             // Attempt starts at 1, so with Attempts = 3 the third death ends the game as a loss.
             if (Attempt >= GameSettings.Attempts)
             {
+                IsGameRunning = false;
                 Scene.FinishGame(false, false);
                 return;
             }

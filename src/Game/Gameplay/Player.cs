@@ -252,8 +252,8 @@ namespace Game.Gameplay {
 
     protected override void ResetAgent() {
       base.ResetAgent();
-      // Revive runs only for negative health; at exactly zero the player is not revived.
-      if (PlayerHealth.Health < 0.0f) {
+      // Revive runs once health has run out, at zero or below.
+      if (PlayerHealth.Health <= 0.0f) {
         PlayerHealth.Revive();
       }
 
