@@ -165,7 +165,9 @@ namespace Host
 
         private static bool Visible(Graphic graphic)
         {
-            return graphic.color.a * graphic.canvasRenderer.GetAlpha() > 0.01f;
+            float alpha = graphic.color.a * graphic.canvasRenderer.GetAlpha();
+            foreach (CanvasGroup group in graphic.GetComponentsInParent<CanvasGroup>()) alpha *= group.alpha;
+            return alpha > 0.01f;
         }
 
         /// <summary>Every active object of the loaded scenes, in hierarchy order.</summary>

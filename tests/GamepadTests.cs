@@ -106,5 +106,25 @@ namespace Tests
             Assert.Contains("Toggle TogglePractice [x]", shown);
             Assert.Contains("selected: TogglePractice", shown);
         }
+
+        [Fact]
+        public void N3_LevelHasNoTouchButtonsPausesOnPauseMenuAndLeavesToTheGamepadMenu()
+        {
+            Session session = Play.Start(Flavour.Gamepad);
+            session.Do("wait 0.5", "press Submit", "wait 0.5", "press NormalMode", "wait 2.5");
+            string shown = session.Do("axis Vertical 1", "wait 0.1", "axis Vertical 0", "show");
+            Assert.Contains("selected: ToggleEasy", shown);
+            Assert.Contains("Toggle ToggleEasy [x]", shown);
+            shown = session.Do("press Submit", "wait 1", "press Submit", "wait 5", "show");
+            Assert.Contains("scene: House", shown);
+            Assert.DoesNotContain("ButtonPause", shown);
+
+            shown = session.Do("press PauseMenu", "wait 0.5", "show");
+            Assert.Contains("Slider SensitivityBoost", shown);
+            Assert.Equal(0f, Time.timeScale);
+            session.Do("set MusicVolumeSlider 0.2", "click ButtonMainMenu", "wait 1");
+            Assert.Equal(0.2f, UserSettings.GetMusicVolume());
+            Assert.Contains("scene: NintendoStartScene", session.Do("show"));
+        }
     }
 }

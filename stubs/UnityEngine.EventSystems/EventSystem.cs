@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.EventSystems.EventSystem (Unity UI package): the current event system and the selected object.
+// Stand-in for UnityEngine.EventSystems.EventSystem (Unity UI package): the current event system, the selected object and a plain input module.
 using System;
 using System.Collections.Generic;
 
@@ -11,6 +11,7 @@ namespace UnityEngine.EventSystems
 
         private GameObject m_CurrentSelected;
         private bool m_SelectionGuard;
+        private int m_LastStep;
 
         /// <summary>The last enabled EventSystem; if there is none, one made on demand that lasts across scenes.</summary>
         public static EventSystem current
@@ -53,6 +54,27 @@ namespace UnityEngine.EventSystems
         {
             s_Enabled.Remove(this);
             base.OnDisable();
+        }
+
+        /// <summary>
+        /// The input module's part: the Vertical and Horizontal axes move the selection to the next
+        /// or previous interactable Selectable beside it, and Submit presses the selected object.
+        /// </summary>
+        private void Update()
+        {
+            float move = Input.GetAxisRaw("Vertical") != 0f ? -Input.GetAxisRaw("Vertical") : Input.GetAxisRaw("Horizontal");
+            int step = Mathf.Abs(move) < 0.5f ? 0 : (int)Mathf.Sign(move);
+            if (step != 0 && step != m_LastStep && m_CurrentSelected != null && m_CurrentSelected.transform.parent != null)
+            {
+                var near = Array.FindAll(m_CurrentSelected.transform.parent.GetComponentsInChildren<UI.Selectable>(), s => s.IsInteractable());
+                int index = Array.FindIndex(near, s => s.gameObject == m_CurrentSelected) + step;
+                if (index >= 0 && index < near.Length) near[index].Select();
+            }
+            m_LastStep = step;
+            if (Input.GetButtonDown("Submit"))
+            {
+                Execute<ISubmitHandler>(m_CurrentSelected, h => h.OnSubmit(new BaseEventData(this)));
+            }
         }
 
         public void SetSelectedGameObject(GameObject selected)
