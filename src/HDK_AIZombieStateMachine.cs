@@ -258,7 +258,8 @@ public class HDK_AIZombieStateMachine : HDK_AIStateMachine
 
     /// <summary>
     /// Sends the agent to the NavMesh point nearest the position and returns it, or Vector3.zero
-    /// when no NavMesh point is near enough.
+    /// when no NavMesh point is near enough; a point found at the origin is raised a millimetre, as
+    /// the states take Vector3.zero for unreachable.
     /// </summary>
     public Vector3 SetDestination(Vector3 position)
     {
@@ -269,7 +270,7 @@ public class HDK_AIZombieStateMachine : HDK_AIStateMachine
         }
 
         navAgent.SetDestination(hit.position);
-        return hit.position;
+        return hit.position == Vector3.zero ? new Vector3(0f, 0.001f, 0f) : hit.position;
     }
 
     /// <summary>
@@ -354,7 +355,7 @@ public class HDK_AIZombieStateMachine : HDK_AIStateMachine
 
     /// <summary>
     /// Knocks the zombie down: no health, no state, no target, standing still. It gets up after
-    /// the difficulty's enemy respawn time, which the knocked-down message carries in seconds.
+    /// the difficulty's enemy respawn time, in seconds.
     /// </summary>
     public void Kill()
     {
@@ -388,8 +389,6 @@ public class HDK_AIZombieStateMachine : HDK_AIStateMachine
 
         int knockedDownTime = Owner.GameplayDirector.Difficulty.EnemyRespawnTime;
         m_ReanimateTime = Time.timeSinceLevelLoad + knockedDownTime;
-
-        Messages.Send(MessageID.Enemy.KnockedDown, Owner, knockedDownTime);
     }
 
     #endregion

@@ -4,12 +4,14 @@ using Game.Settings;
 namespace Game.Gameplay
 {
     /// <summary>
-    /// Kills the enemy standing in the box when the linked activator is used while it is closed.
+    /// Kills the enemy standing in the box when the linked activator is used while it is closed, and
+    /// tells the HUD the room it was knocked down in.
     /// </summary>
     [RequireComponent(typeof(BoxCollider))]
     public class KillZone : BaseBehaviour, IGameplayObject
     {
         [SerializeField] private InteractiveObject m_Activator;
+        [SerializeField] private int m_RoomNumber;
 
         private GameplayDirector m_Director;
         /// <summary>
@@ -83,9 +85,10 @@ namespace Game.Gameplay
                 return;
             }
 
-            if (m_EnemyInside != null)
+            if (m_EnemyInside != null && m_EnemyInside.IsAlive)
             {
                 m_EnemyInside.Kill();
+                Messages.Send(MessageID.Enemy.KnockedDown, m_EnemyInside, m_RoomNumber);
             }
         }
 
