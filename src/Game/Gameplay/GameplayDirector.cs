@@ -160,10 +160,12 @@ namespace Game.Gameplay
 
             Attempt++;
 
+            // Traps go first: a trap that frees its victim turns movement on, and the round start
+            // turns it off.
+            TrapsManager.DespawnAll();
             StartCoroutine(RoundStart_Coroutine());
             StoreAttempt();
             ResetGameplay();
-            TrapsManager.DespawnAll();
             SpawnManager.RespawnPlayer();
         }
 
@@ -251,7 +253,7 @@ namespace Game.Gameplay
             TutorialManager = GetComponentInChildren<TutorialManager>();
             TutorialManager.Initialize(this);
             m_IsWaitingForTutorial = TutorialManager.IsTutorialFinished == false;
-            // Found and initialized but left inactive here.
+            // Found and initialized but left inactive until the round start.
             TutorialManager.SetActive(false);
         }
 
@@ -411,6 +413,8 @@ namespace Game.Gameplay
             AudioManager.StartGameplay();
             TrapsManager.StartGameplay();
             ScaryManager.StartGameplay();
+            TutorialManager.SetActive(true);
+            TutorialManager.StartGameplay();
 
             yield return new WaitForSeconds(1);
 

@@ -214,13 +214,14 @@ namespace Game.Gameplay
             }
 
             // not perfect, but we will take it...
-            m_Player = collider.GetComponentInParent<Player>();
-            // A hidden player is stored as m_Player but not held, and the trap stays armed for a
-            // later entry.
-            if (m_Player.IsHidden)
+            Player player = collider.GetComponentInParent<Player>();
+            // A hidden player is not held, and the trap stays armed for a later entry.
+            if (player.IsHidden)
             {
                 return;
             }
+
+            m_Player = player;
 
             this.PlayAnimation();
 
