@@ -219,10 +219,14 @@ namespace Host
             return point;
         }
 
+        /// <summary>The player's own layer, out of the "Default" casts (such as the stand-up check).</summary>
+        private const int PlayerLayer = 9;
+
         private static void BuildHousePlayer(HouseLayout h)
         {
             GameObject go = Object("Player", h.Director, typeof(CharacterController), typeof(AudioSource));
             go.tag = "Player";
+            go.layer = PlayerLayer;
             var controller = go.GetComponent<CharacterController>();
             controller.height = 1.8f;
             controller.radius = 0.3f;
@@ -288,8 +292,8 @@ namespace Host
             GameObject floor = Object("Floor", h.World, typeof(BoxCollider), typeof(MeshRenderer));
             floor.tag = "Ground";
             h.Floor = floor.GetComponent<BoxCollider>();
-            h.Floor.size = new Vector3(20f, 0.2f, 20f);
-            h.Floor.center = new Vector3(0f, -0.1f, 0f);
+            h.Floor.size = new Vector3(20f, 1f, 20f);
+            h.Floor.center = new Vector3(0f, -0.5f, 0f);
 
             // The final object: the player opens it to win.
             GameObject exit = Object("ExitDoor", h.World, typeof(BoxCollider), typeof(MeshRenderer));

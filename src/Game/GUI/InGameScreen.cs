@@ -389,13 +389,13 @@ namespace Game.GUI
 
             bool isVisible = (player.IsCrouching == false || (player.IsCrouching == true && player.CanStand == crouchingAvailable));
 
+            if (Input.GetButtonDown("Crouch") && Time.timeScale > 0f)
+            {
+                player.Crouch(false);
+            }
+
             if (Frontend.ControllerType == EControllerType.Gamepad)
             {
-                if (Input.GetButtonDown("Crouch") && Time.timeScale > 0f)
-                {
-                    player.Crouch(false);
-                }
-
                 // Gamepad re-applies Show or Hide every frame. Other controllers only call it when
                 // visibility changes.
                 isVisible &= m_HintRequest == EHintZone.Crouch;

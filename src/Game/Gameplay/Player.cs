@@ -166,8 +166,6 @@ namespace Game.Gameplay {
       if (CanStand || force) {
         CharacterController.height = m_StandingHeight;
         SetMovementSpeed(GameplayDirector.GameSettings.Player.WalkSpeed);
-        // Doubles the input speed on top of the walk speed just set.
-        GameplayDirector.Scene.InputController.MovementSpeed *= 2.0f;
         headPosition.y -= m_CrouchModelOffset;
         m_FPVModel.transform.position = headPosition;
         IsCrouching = false;

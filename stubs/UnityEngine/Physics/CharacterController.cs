@@ -31,6 +31,20 @@ namespace UnityEngine
                 solids.Add(c);
             }
 
+            // A capsule whose lower half sits inside a box (after growing taller) is pushed up out of it.
+            Bounds own = bounds;
+            float lift = 0f;
+            foreach (Collider c in solids)
+            {
+                Bounds cb = c.bounds;
+                if (cb.max.x > own.min.x && cb.min.x < own.max.x && cb.max.z > own.min.z && cb.min.z < own.max.z
+                    && cb.max.y > own.min.y + 0.001f && cb.max.y <= own.center.y)
+                {
+                    lift = Mathf.Max(lift, cb.max.y - own.min.y);
+                }
+            }
+            transform.position += new Vector3(0f, lift, 0f);
+
             // Vertical first, then the two horizontal axes, each clamped at the first box in the way.
             float dy = Physics.SweepAxis(bounds, 1, motion.y, solids, out Collider hitY);
             if (hitY != null)
