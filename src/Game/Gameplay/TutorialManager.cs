@@ -573,6 +573,12 @@ namespace Game.Gameplay
             // Check view instance
             if (m_TutorialView == null || m_TutorialView.isActiveAndEnabled == false)
             {
+                // Nothing to hide in a closed view; showing it would close the view in front (pause).
+                if (settings == null)
+                {
+                    return;
+                }
+
                 // Opens the view again through the scene's frontend if it was never shown, or has
                 // been destroyed or disabled since.
                 m_TutorialView = GameplayDirector.Scene.Frontend.Show<global::Game.GUI.TutorialView>();

@@ -56,7 +56,7 @@ namespace UnityEngine
         {
             foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
                 foreach (var t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-                    if (t != null && GetComponent(t) == null) AddComponent(t);
+                    if (t != null && typeof(Component).IsAssignableFrom(t) && GetComponent(t) == null) AddComponent(t);
 
             if (typeof(Transform).IsAssignableFrom(type))
                 return type.IsInstanceOfType(m_Transform) ? m_Transform : ReplaceTransform(type);
