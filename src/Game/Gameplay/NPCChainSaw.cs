@@ -4,7 +4,7 @@ namespace Game.Gameplay
 {
 	/// <summary>
 	/// Replays each finished child effect while running. The effects are active from start and
-	/// turned off when StartEffect is called.
+	/// turned off, as finished, when StartEffect is called.
 	/// </summary>
 	public class NPCChainSaw : BaseBehaviour
 	{
@@ -16,7 +16,10 @@ namespace Game.Gameplay
 		{
 			m_IsEffectRunning = true;
 			
-			SetEffectActive(false);
+			for (int i = 0; i < m_Effects.SafeLength(); i++)
+			{
+				m_Effects[i].Deactivate();
+			}
 		}
 
 		public void StopEffect()

@@ -41,9 +41,8 @@ namespace Game.Gameplay.AI
 				return;
 			}
 
-			// dir is not normalized, so the step shrinks as the target gets closer; the step ends
-			// within 1 unit.
-			Owner.Position += dir * m_Speed * deltaTime;
+			// The step ends within 1 unit.
+			Owner.Position += dir.normalized * m_Speed * deltaTime;
 		}
 	}
 }

@@ -25,8 +25,9 @@ namespace Game.Gameplay.AI
 
 			float err = RotateTowards(Data.Destination);
 
-			// Done once the heading is within 10 degrees; Data.Speed sets the slerp rate.
-			IsFinished = err < 10f;
+			// Done once the heading is within 10 degrees or the duration is over; Data.Speed sets
+			// the slerp rate.
+			IsFinished = IsFinished || err < 10f;
 		}
 
 		private float RotateTowards(Transform target)
