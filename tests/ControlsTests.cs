@@ -16,16 +16,8 @@ namespace Tests
         /// <summary>The level from the menu of the flavour, on Easy, with input unlocked.</summary>
         private static Session StartRound(Flavour flavour)
         {
-            Session session = Play.Start(flavour);
-            if (flavour == Flavour.Gamepad)
-            {
-                session.Do("wait 0.5", "press Submit", "wait 0.5", "press NormalMode", "wait 2.5", "click ToggleEasy", "wait 0.5",
-                    "press Submit", "wait 5", "press Submit", "wait 4");
-            }
-            else
-            {
-                session.Do("click ButtonNormalMode", "set DropdownDifficulty 1", "click ButtonPlay", "wait 5");
-            }
+            Session session = Play.Level(flavour);
+            session.Do("wait 5");
             Assert.True(Object.FindObjectOfType<GameplayDirector>().IsGameRunning);
             return session;
         }

@@ -19,8 +19,8 @@ namespace Tests
         /// <summary>The round on Easy, the player strafed right to the stand point (4, 0, 0) facing +z.</summary>
         private static Session Enter()
         {
-            Session session = Play.Start();
-            session.Do("click ButtonNormalMode", "set DropdownDifficulty 1", "click ButtonPlay", "wait 5",
+            Session session = Play.Level();
+            session.Do("wait 5",
                 "axis Horizontal 1", "wait 1", "axis Horizontal 0", "wait 0.3");
             return session;
         }
@@ -38,8 +38,8 @@ namespace Tests
         [Fact]
         public void P3_TheSensorFindsTheLockedDoorWhichOpensOnlyWithItsKeyInTheHand()
         {
-            Session session = Play.Start();
-            session.Do("click ButtonNormalMode", "set DropdownDifficulty 1", "click ButtonPlay", "wait 5");
+            Session session = Play.Level();
+            session.Do("wait 5");
             Assert.Null(GameObject.Find("ImageInteraction"));
             Assert.NotNull(GameObject.Find("ImageBasic"));
 

@@ -22,6 +22,25 @@ namespace Tests
             return new Session(flavour, scene, output ?? new StringWriter());
         }
 
+        /// <summary>
+        /// From the menu of the flavour into the level on Easy (no enemy), as a player would; the
+        /// round's input unlocks about 3.5 s later.
+        /// </summary>
+        public static Session Level(Flavour flavour = Flavour.KeyboardMouse, bool keepSettings = false, StringWriter output = null)
+        {
+            Session session = Start(flavour, keepSettings: keepSettings, output: output);
+            if (flavour == Flavour.Gamepad)
+            {
+                session.Do("wait 0.5", "press Submit", "wait 0.5", "press NormalMode", "wait 2.5", "click ToggleEasy",
+                    "wait 0.5", "press Submit", "wait 1", "press Submit");
+            }
+            else
+            {
+                session.Do("click ButtonNormalMode", "set DropdownDifficulty 1", "click ButtonPlay");
+            }
+            return session;
+        }
+
         /// <summary>Runs the commands, one a line, and returns the last `show`.</summary>
         public static string Do(this Session session, params string[] commands)
         {

@@ -16,17 +16,7 @@ namespace Tests
         /// <summary>From the menu into the level on Easy; the round's input unlocks 3.5 s later.</summary>
         private static Session StartRound(Flavour flavour = Flavour.KeyboardMouse, bool keepSettings = false)
         {
-            Session session = Play.Start(flavour, keepSettings: keepSettings);
-            if (flavour == Flavour.Gamepad)
-            {
-                session.Do("wait 0.5", "press Submit", "wait 0.5", "press NormalMode", "wait 2.5", "click ToggleEasy",
-                    "wait 0.5", "press Submit", "wait 1", "press Submit");
-            }
-            else
-            {
-                session.Do("click ButtonNormalMode", "set DropdownDifficulty 1", "click ButtonPlay");
-            }
-            return session;
+            return Play.Level(flavour, keepSettings);
         }
 
         /// <summary>The tutorial hint on the screen, or "" when none is shown.</summary>

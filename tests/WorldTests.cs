@@ -16,8 +16,8 @@ namespace Tests
 
         private static Session StartRound(StringWriter output = null)
         {
-            Session session = Play.Start(output: output);
-            session.Do("click ButtonNormalMode", "set DropdownDifficulty 1", "click ButtonPlay", "wait 4");
+            Session session = Play.Level(output: output);
+            session.Do("wait 4");
             return session;
         }
 
