@@ -46,7 +46,6 @@ namespace Game.Gameplay
         private bool m_IsInitialized;
         private bool m_IsLookEnabled        = true;
         private bool m_IsMovementEnabled    = true;
-        private bool m_IsMovementControlVisible = true;
 
         private Player              m_Player;
         private CharacterController m_CharacterController;
@@ -93,15 +92,11 @@ namespace Game.Gameplay
         }
 
         /// <summary>
-        /// With affectControlVisibility the on-screen movement controls follow the flag too.
+        /// affectControlVisibility is for on-screen movement controls, which this HUD does not have.
         /// </summary>
         public void EnableMovementControl( bool enable, bool affectControlVisibility = false )
         {
             m_IsMovementEnabled = enable;
-
-            if( affectControlVisibility ) {
-                m_IsMovementControlVisible = enable;
-            }
         }
 
         public void SetMovementSpeed( float speed )
