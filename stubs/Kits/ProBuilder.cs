@@ -12,7 +12,6 @@ namespace ProBuilder2.Common
     [Serializable]
     public class pb_Face
     {
-        [SerializeField] private int[] m_Indices = new int[0];
         [SerializeField] private int[] m_DistinctIndices = new int[0];
         public Material material;
         public Color color = Color.white;
@@ -21,11 +20,9 @@ namespace ProBuilder2.Common
 
         public pb_Face(int[] indices)
         {
-            m_Indices = indices;
             m_DistinctIndices = indices.Distinct().ToArray();
         }
 
-        public int[] indices { get { return m_Indices; } }
         public int[] distinctIndices { get { return m_DistinctIndices; } }
     }
 
@@ -82,7 +79,6 @@ namespace ProBuilder2.Common
                 filter.sharedMesh = mesh;
             }
             mesh.vertices = (Vector3[])m_Vertices.Clone();
-            mesh.triangles = m_Faces.SelectMany(f => f.indices).ToArray();
             renderer.sharedMaterials = m_Faces.Select(f => f.material).Where(m => m != null).Distinct().ToArray();
         }
 

@@ -29,11 +29,6 @@ namespace UnityEngine.Events
             m_PersistentCalls.Add(new PersistentCall { target = target, methodName = methodName, argument = argument });
         }
 
-        public int GetPersistentEventCount()
-        {
-            return m_PersistentCalls == null ? 0 : m_PersistentCalls.Count;
-        }
-
         /// <summary>Calls every persistent listener whose target is alive; eventArg is passed when the method takes one and no constant is set.</summary>
         protected void InvokePersistent(object[] eventArgs)
         {
@@ -116,11 +111,6 @@ namespace UnityEngine.Events
             m_Calls.Add(call);
         }
 
-        public void RemoveListener(UnityAction call)
-        {
-            if (m_Calls != null) m_Calls.Remove(call);
-        }
-
         public void RemoveAllListeners()
         {
             if (m_Calls != null) m_Calls.Clear();
@@ -143,11 +133,6 @@ namespace UnityEngine.Events
         {
             if (m_Calls == null) m_Calls = new List<UnityAction<T0>>();
             m_Calls.Add(call);
-        }
-
-        public void RemoveListener(UnityAction<T0> call)
-        {
-            if (m_Calls != null) m_Calls.Remove(call);
         }
 
         public void RemoveAllListeners()

@@ -8,12 +8,5 @@ namespace UnityEngine
         public Color GetColor() { return m_Color; }
         public void SetColor(Color color) { m_Color = color; }
         public float GetAlpha() { return m_Color.a; }
-
-        public void SetAlpha(float alpha)
-        {
-            Color c = m_Color;
-            c.a = alpha;
-            m_Color = c;
-        }
     }
 }

@@ -7,7 +7,6 @@ namespace UnityEngine.UI
     public abstract class Graphic : UIBehaviour, IEngineTick
     {
         [SerializeField] private Color m_Color = Color.white;
-        [SerializeField] private bool m_RaycastTarget = true;
         [SerializeField] private CanvasRenderer m_CanvasRenderer;
 
         // A running cross-fade of the CanvasRenderer tint.
@@ -25,12 +24,6 @@ namespace UnityEngine.UI
                 m_Color = value;
                 SetVerticesDirty();
             }
-        }
-
-        public virtual bool raycastTarget
-        {
-            get { return m_RaycastTarget; }
-            set { m_RaycastTarget = value; }
         }
 
         /// <summary>This object's RectTransform; a plain Transform is replaced by one (keeping pose, parent and children) when first asked for.</summary>

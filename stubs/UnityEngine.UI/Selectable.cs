@@ -8,9 +8,6 @@ namespace UnityEngine.UI
         [SerializeField] private bool m_Interactable = true;
         [SerializeField] private Graphic m_TargetGraphic;
 
-        private bool m_HasSelection;
-        private bool m_IsPointerDown;
-
         public Graphic targetGraphic
         {
             get { return m_TargetGraphic; }
@@ -30,9 +27,6 @@ namespace UnityEngine.UI
                 }
             }
         }
-
-        protected bool hasSelection { get { return m_HasSelection; } }
-        protected bool isPointerDown { get { return m_IsPointerDown; } }
 
         protected override void Awake()
         {
@@ -63,28 +57,23 @@ namespace UnityEngine.UI
 
         public virtual void OnSelect(BaseEventData eventData)
         {
-            m_HasSelection = true;
         }
 
         public virtual void OnDeselect(BaseEventData eventData)
         {
-            m_HasSelection = false;
         }
 
         public virtual void OnPointerDown(PointerEventData eventData)
         {
             if (IsInteractable()) EventSystem.current.SetSelectedGameObject(gameObject, eventData);
-            m_IsPointerDown = true;
         }
 
         public virtual void OnPointerUp(PointerEventData eventData)
         {
-            m_IsPointerDown = false;
         }
 
         protected override void OnDisable()
         {
-            m_IsPointerDown = false;
             base.OnDisable();
         }
     }

@@ -1,9 +1,8 @@
 // Stand-in for UnityEngine.AI.NavMeshAgent, NavMesh and OffMeshLink (Unity engine): straight paths at speed, off-mesh links on the way.
-using System.Collections.Generic;
 
 namespace UnityEngine.AI
 {
-    public enum NavMeshPathStatus { PathComplete = 0, PathPartial = 1, PathInvalid = 2 }
+    public enum NavMeshPathStatus { PathComplete = 0 }
 
     public struct NavMeshHit
     {
@@ -69,7 +68,6 @@ namespace UnityEngine.AI
         public bool hasPath { get { return m_HasPath; } }
         public bool isOnOffMeshLink { get { return m_OnLink; } }
         public OffMeshLinkData currentOffMeshLinkData { get { return m_OnLink ? m_LinkData : default(OffMeshLinkData); } }
-        public Vector3 velocity { get { return m_Velocity; } set { m_Velocity = value; } }
 
         public bool isStopped
         {
@@ -83,15 +81,7 @@ namespace UnityEngine.AI
             set { SetDestination(value); }
         }
 
-        public Vector3 nextPosition
-        {
-            get { return Position; }
-            set { m_Position = value; m_Placed = true; }
-        }
-
         public Vector3 pathEndPosition { get { return m_HasPath ? m_Destination : Position; } }
-
-        public float remainingDistance { get { return m_HasPath ? Flat(m_Destination - Position).magnitude : 0f; } }
 
         public Vector3 steeringTarget
         {
@@ -130,12 +120,6 @@ namespace UnityEngine.AI
             m_Destination = target;
             m_HasPath = true;
             return true;
-        }
-
-        public void ResetPath()
-        {
-            m_HasPath = false;
-            m_Velocity = Vector3.zero;
         }
 
         public bool Warp(Vector3 newPosition)

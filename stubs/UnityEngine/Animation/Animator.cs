@@ -3,14 +3,13 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum AvatarIKGoal { LeftFoot = 0, RightFoot = 1, LeftHand = 2, RightHand = 3 }
+    public enum AvatarIKGoal { LeftHand = 2, RightHand = 3 }
 
     public class Animator : Behaviour
     {
         // Parameters and IK goals by key; a copy made by Instantiate takes its own dictionary on first use.
         private Dictionary<string, object> m_Values = new Dictionary<string, object>();
         private int m_ValuesOwner;
-        private int m_State;
 
         public Vector3 lookAtPosition { get; private set; }
         public float lookAtWeight { get; private set; }
@@ -59,18 +58,14 @@ namespace UnityEngine
         public float GetFloat(string name) { return GetFloat(StringToHash(name)); }
         public float GetFloat(int id) { return Get("p" + id, 0f); }
 
-        public void Play(string stateName, int layer = -1, float normalizedTime = 0f) { Play(StringToHash(stateName), layer, normalizedTime); }
-
         public void Play(int stateNameHash, int layer = -1, float normalizedTime = 0f)
         {
-            m_State = stateNameHash;
         }
 
         public void SetLookAtPosition(Vector3 lookAtPosition) { this.lookAtPosition = lookAtPosition; }
         public void SetLookAtWeight(float weight) { lookAtWeight = weight; }
 
         public void SetIKPosition(AvatarIKGoal goal, Vector3 goalPosition) { Set("ikp" + goal, goalPosition); }
-        public void SetIKRotation(AvatarIKGoal goal, Quaternion goalRotation) { Set("ikr" + goal, goalRotation); }
         public void SetIKPositionWeight(AvatarIKGoal goal, float value) { Set("ikpw" + goal, value); }
     }
 }

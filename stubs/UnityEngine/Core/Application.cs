@@ -3,10 +3,7 @@ namespace UnityEngine
 {
     public enum SystemLanguage
     {
-        Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese,
-        Finnish, French, German, Greek, Hebrew, Hungarian, Icelandic, Indonesian, Italian, Japanese, Korean, Latvian, Lithuanian,
-        Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish, Swedish, Thai, Turkish,
-        Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown
+        English, German
     }
 
     public static class Application
@@ -14,12 +11,11 @@ namespace UnityEngine
         public static string identifier => "com.example.house";
         public static bool isMobilePlatform => EngineHost.IsMobilePlatform;
         public static SystemLanguage systemLanguage => EngineHost.SystemLanguage;
-        public static bool isPlaying => true;
         public static void Quit() => EngineHost.QuitRequested = true;
         public static void OpenURL(string url) => EngineHost.Output.WriteLine("open URL " + url);
     }
 
-    public enum CursorLockMode { None, Locked, Confined }
+    public enum CursorLockMode { None, Locked }
 
     public static class Cursor
     {

@@ -11,8 +11,6 @@ namespace UnityEngine
         private static readonly Assembly s_Stubs = typeof(Object).Assembly;
         private const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
-        internal static Transform SourceTransform(Object original) => (original as GameObject)?.transform ?? (original as Component)?.transform;
-
         internal static Object Clone(Object original, Transform parent, bool setPose, Vector3 position, Quaternion rotation)
         {
             if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");

@@ -24,17 +24,10 @@ namespace UnityEngine
         internal virtual void OnEngineDestroy() { }
 
         public T GetComponent<T>() => m_GameObject.GetComponent<T>();
-        public Component GetComponent(Type type) => m_GameObject.GetComponent(type);
-        public Component GetComponent(string type) => m_GameObject.GetComponent(type);
-        public bool TryGetComponent<T>(out T component) => m_GameObject.TryGetComponent(out component);
         public T[] GetComponents<T>() => m_GameObject.GetComponents<T>();
-        public void GetComponents<T>(List<T> results) => m_GameObject.GetComponents(results);
-        public Component[] GetComponents(Type type) => m_GameObject.GetComponents(type);
         public T GetComponentInChildren<T>(bool includeInactive = false) => m_GameObject.GetComponentInChildren<T>(includeInactive);
-        public Component GetComponentInChildren(Type type, bool includeInactive = false) => m_GameObject.GetComponentInChildren(type, includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => m_GameObject.GetComponentsInChildren<T>(includeInactive);
         public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) => m_GameObject.GetComponentsInChildren(includeInactive, results);
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => m_GameObject.GetComponentsInChildren(type, includeInactive);
         public T GetComponentInParent<T>(bool includeInactive = false) => m_GameObject.GetComponentInParent<T>(includeInactive);
         public T[] GetComponentsInParent<T>(bool includeInactive = false) => m_GameObject.GetComponentsInParent<T>(includeInactive);
     }
@@ -80,32 +73,10 @@ namespace UnityEngine
             return c;
         }
 
-        public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
-        public Coroutine StartCoroutine(string methodName, object value)
-        {
-            var m = Engine.FindMethod(GetType(), methodName, value?.GetType(), value != null);
-            if (m == null) return null;
-            var c = StartCoroutine((IEnumerator)m.Invoke(this, value == null ? null : new[] { value }));
-            if (c != null) c.m_MethodName = methodName;
-            return c;
-        }
-
         public void StopCoroutine(Coroutine routine)
         {
             if (routine == null) throw new NullReferenceException("routine is null");
             routine.Stop();
-        }
-
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (var c in m_Coroutines.ToArray())
-                if (c.m_Root == routine) c.Stop();
-        }
-
-        public void StopCoroutine(string methodName)
-        {
-            foreach (var c in m_Coroutines.ToArray())
-                if (c.m_MethodName == methodName) c.Stop();
         }
 
         public void StopAllCoroutines()
@@ -116,12 +87,6 @@ namespace UnityEngine
 
         #region Invoke
         public void Invoke(string methodName, float time) => Engine.s_Invokes.Add(new Engine.InvokeEntry(this, methodName, Time.time + time, -1f));
-        public void InvokeRepeating(string methodName, float time, float repeatRate) =>
-            Engine.s_Invokes.Add(new Engine.InvokeEntry(this, methodName, Time.time + time, repeatRate));
-        public void CancelInvoke() => Engine.s_Invokes.RemoveAll(e => ReferenceEquals(e.Owner, this));
-        public void CancelInvoke(string methodName) => Engine.s_Invokes.RemoveAll(e => ReferenceEquals(e.Owner, this) && e.Method == methodName);
-        public bool IsInvoking() => Engine.s_Invokes.Exists(e => ReferenceEquals(e.Owner, this));
-        public bool IsInvoking(string methodName) => Engine.s_Invokes.Exists(e => ReferenceEquals(e.Owner, this) && e.Method == methodName);
         #endregion
     }
 }

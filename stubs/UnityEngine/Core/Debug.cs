@@ -6,14 +6,8 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => EngineHost.Output.WriteLine(message?.ToString() ?? "Null");
-        public static void Log(object message, Object context) => Log(message);
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
         public static void LogWarning(object message) => Log("Warning: " + message);
-        public static void LogWarning(object message, Object context) => LogWarning(message);
-        public static void LogWarningFormat(string format, params object[] args) => LogWarning(string.Format(format, args));
         public static void LogError(object message) => Log("Error: " + message);
-        public static void LogError(object message, Object context) => LogError(message);
-        public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
         public static void LogException(Exception exception)
         {
             // The game's own frames only: the trace is cut where the engine's reflection call begins.
@@ -22,9 +16,6 @@ namespace UnityEngine
             if (cut < 0) cut = trace.IndexOf("   at System.Reflection.", StringComparison.Ordinal);
             Log($"Exception: {exception.GetType().Name}: {exception.Message}\n{(cut >= 0 ? trace.Substring(0, cut) : trace).TrimEnd()}");
         }
-        public static void LogException(Exception exception, Object context) => LogException(exception);
         public static void Break() { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color = default, float duration = 0f, bool depthTest = true) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color = default, float duration = 0f, bool depthTest = true) { }
     }
 }

@@ -49,7 +49,6 @@ namespace UnityEngine
 
         public static void SetAxis(string name, float value) => Input.s_Axes[name] = value;
         public static void PressKey(KeyCode key) => PressButton(Input.Key(key));
-        public static void SetKey(KeyCode key, bool down) => SetButton(Input.Key(key), down);
         public static void SetTouches(params Touch[] touches) => Input.s_Touches = touches ?? new Touch[0];
         #endregion
 

@@ -32,7 +32,6 @@ namespace UnityEngine
         }
 
         public Transform transform => m_Transform;
-        public GameObject gameObject => this;
         public int layer { get; set; }
         public string tag { get => m_Tag; set => m_Tag = value ?? "Untagged"; }
         public bool CompareTag(string tag) => m_Tag == tag;
@@ -95,30 +94,15 @@ namespace UnityEngine
                 if (type.IsInstanceOfType(c) && !c.m_Destroyed) return c;
             return null;
         }
-        public Component GetComponent(string type)
-        {
-            foreach (var c in m_Components)
-                if (c.GetType().Name == type && !c.m_Destroyed) return c;
-            return null;
-        }
-        public bool TryGetComponent<T>(out T component) => (component = GetComponent<T>()) != null;
         public T[] GetComponents<T>() => Engine.Collect<T>(this, false, false, true).ToArray();
-        public void GetComponents<T>(List<T> results) { results.Clear(); results.AddRange(Engine.Collect<T>(this, false, false, true)); }
-        public Component[] GetComponents(Type type) => Engine.Collect(this, type, false, false, true).ToArray();
 
         public T GetComponentInChildren<T>(bool includeInactive = false)
         {
             var l = Engine.Collect<T>(this, true, false, includeInactive);
             return l.Count > 0 ? l[0] : default;
         }
-        public Component GetComponentInChildren(Type type, bool includeInactive = false)
-        {
-            var l = Engine.Collect(this, type, true, false, includeInactive);
-            return l.Count > 0 ? l[0] : null;
-        }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => Engine.Collect<T>(this, true, false, includeInactive).ToArray();
         public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { results.Clear(); results.AddRange(Engine.Collect<T>(this, true, false, includeInactive)); }
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => Engine.Collect(this, type, true, false, includeInactive).ToArray();
 
         public T GetComponentInParent<T>(bool includeInactive = false)
         {
@@ -150,7 +134,6 @@ namespace UnityEngine
             return null;
         }
 
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
         public static GameObject FindGameObjectWithTag(string tag)
         {
             var all = FindGameObjectsWithTag(tag);

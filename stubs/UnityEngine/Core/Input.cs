@@ -7,11 +7,8 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
         public Vector2 deltaPosition { get; set; }
-        public float deltaTime { get; set; }
-        public int tapCount { get; set; }
         public TouchPhase phase { get; set; }
     }
 
@@ -58,17 +55,13 @@ namespace UnityEngine
 
         internal static string Key(KeyCode key) => "key:" + key;
 
-        public static bool GetButton(string buttonName) => s_Held.Contains(buttonName);
         public static bool GetButtonDown(string buttonName) => s_Held.Contains(buttonName) && !s_Previous.Contains(buttonName);
         public static bool GetButtonUp(string buttonName) => !s_Held.Contains(buttonName) && s_Previous.Contains(buttonName);
-        public static bool GetKey(KeyCode key) => GetButton(Key(key));
-        public static bool GetKeyDown(KeyCode key) => GetButtonDown(Key(key));
         public static bool GetKeyUp(KeyCode key) => GetButtonUp(Key(key));
         public static float GetAxis(string axisName) => s_Axes.TryGetValue(axisName, out var v) ? v : 0f;
         public static float GetAxisRaw(string axisName) => GetAxis(axisName);
 
         public static int touchCount => s_Touches.Length;
-        public static Touch[] touches => (Touch[])s_Touches.Clone();
         public static Touch GetTouch(int index) => s_Touches[index];
         public static string[] GetJoystickNames() => (string[])EngineHost.JoystickNames.Clone();
     }

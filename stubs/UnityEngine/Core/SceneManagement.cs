@@ -4,16 +4,14 @@ using System.Collections.Generic;
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single, Additive }
+    public enum LoadSceneMode { Single }
 
     internal sealed class SceneData
     {
         private static int s_NextHandle;
         internal readonly int m_Handle = ++s_NextHandle;
         internal readonly string m_Name;
-        internal readonly int m_BuildIndex;
-        internal bool m_Loaded = true;
-        internal SceneData(string name, int buildIndex) { m_Name = name; m_BuildIndex = buildIndex; }
+        internal SceneData(string name) { m_Name = name; }
     }
 
     public struct Scene
@@ -22,11 +20,7 @@ namespace UnityEngine.SceneManagement
         internal Scene(SceneData data) { m_Data = data; }
 
         public string name => m_Data?.m_Name;
-        public int buildIndex => m_Data?.m_BuildIndex ?? -1;
         public int handle => m_Data?.m_Handle ?? 0;
-        public bool isLoaded => m_Data != null && m_Data.m_Loaded;
-        public bool IsValid() => m_Data != null;
-        public int rootCount => GetRootGameObjects().Length;
 
         public GameObject[] GetRootGameObjects()
         {
@@ -36,8 +30,6 @@ namespace UnityEngine.SceneManagement
             return list.ToArray();
         }
 
-        public static bool operator ==(Scene a, Scene b) => a.m_Data == b.m_Data;
-        public static bool operator !=(Scene a, Scene b) => a.m_Data != b.m_Data;
         public override bool Equals(object o) => o is Scene s && s.m_Data == m_Data;
         public override int GetHashCode() => handle;
     }
@@ -45,9 +37,8 @@ namespace UnityEngine.SceneManagement
     public static class SceneManager
     {
         internal static readonly Dictionary<string, Action> s_Registry = new Dictionary<string, Action>();
-        private static readonly List<string> s_Order = new List<string>();
-        internal static SceneData s_DontDestroy = new SceneData("DontDestroyOnLoad", -1);
-        internal static SceneData s_Active = new SceneData("", -1);
+        internal static SceneData s_DontDestroy = new SceneData("DontDestroyOnLoad");
+        internal static SceneData s_Active = new SceneData("");
         private static readonly List<(string name, AsyncOperation op)> s_Async = new List<(string, AsyncOperation)>();
         private static (string name, AsyncOperation op)? s_Pending;
 
@@ -55,16 +46,13 @@ namespace UnityEngine.SceneManagement
         public static Scene GetActiveScene() => new Scene(s_Active);
         public static Scene GetSceneAt(int index) =>
             index == 0 ? new Scene(s_Active) : throw new ArgumentException("Invalid scene index " + index);
-        public static Scene GetSceneByName(string name) => s_Active.m_Name == name ? new Scene(s_Active) : default;
 
         internal static void Register(string name, Action build)
         {
-            if (!s_Order.Contains(name)) s_Order.Add(name);
             s_Registry[name] = build;
         }
 
         public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
-        public static void LoadScene(int sceneBuildIndex) => LoadScene(NameAt(sceneBuildIndex));
         public static void LoadScene(string sceneName, LoadSceneMode mode)
         {
             if (!Check(sceneName)) return;
@@ -72,7 +60,6 @@ namespace UnityEngine.SceneManagement
         }
 
         public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(sceneName, LoadSceneMode.Single);
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) => LoadSceneAsync(NameAt(sceneBuildIndex));
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
         {
             if (!Check(sceneName)) return null;
@@ -80,8 +67,6 @@ namespace UnityEngine.SceneManagement
             s_Async.Add((sceneName, op));
             return op;
         }
-
-        private static string NameAt(int index) => index >= 0 && index < s_Order.Count ? s_Order[index] : "#" + index;
 
         private static bool Check(string sceneName)
         {
@@ -111,8 +96,7 @@ namespace UnityEngine.SceneManagement
             s_Pending = null;
             foreach (var go in Engine.AllGameObjects)
                 if (!go.m_Destroyed && go.transform.parent == null && go.m_Scene != s_DontDestroy) Engine.DestroyNow(go);
-            s_Active.m_Loaded = false;
-            s_Active = new SceneData(name, s_Order.IndexOf(name));
+            s_Active = new SceneData(name);
             Engine.s_Building = true;
             try { s_Registry[name](); }
             finally { Engine.s_Building = false; }
@@ -126,9 +110,8 @@ namespace UnityEngine.SceneManagement
         {
             s_Async.Clear();
             s_Pending = null;
-            s_Active.m_Loaded = false;
-            s_Active = new SceneData("", -1);
-            s_DontDestroy = new SceneData("DontDestroyOnLoad", -1);
+            s_Active = new SceneData("");
+            s_DontDestroy = new SceneData("DontDestroyOnLoad");
         }
     }
 }

@@ -8,8 +8,6 @@ namespace UnityEngine
     {
         private static readonly string[] s_Names = CreateNames();
 
-        private int m_Mask;
-
         private static string[] CreateNames()
         {
             string[] names = new string[32];
@@ -21,20 +19,6 @@ namespace UnityEngine
             names[5] = "UI";
             return names;
         }
-
-        public int value { get { return m_Mask; } set { m_Mask = value; } }
-
-        public static implicit operator int(LayerMask mask) => mask.m_Mask;
-        public static implicit operator LayerMask(int intVal) => new LayerMask { m_Mask = intVal };
-
-        /// <summary>Host-facing (not Unity's): names a user layer (8..31), as the project's tag manager would.</summary>
-        public static void SetLayerName(int layer, string name)
-        {
-            if (layer < 0 || layer >= 32) throw new ArgumentOutOfRangeException(nameof(layer));
-            s_Names[layer] = name ?? "";
-        }
-
-        public static string LayerToName(int layer) => layer >= 0 && layer < 32 ? s_Names[layer] : "";
 
         public static int NameToLayer(string layerName)
         {

@@ -11,7 +11,6 @@ namespace UnityEngine
         public Vector3 center = Vector3.zero;
         public float radius = 0.5f;
         public float height = 2f;
-        public float slopeLimit = 45f;
         public float stepOffset = 0.3f;
 
         public Vector3 velocity { get; private set; }
@@ -111,8 +110,6 @@ namespace UnityEngine
         public Vector3 normal { get; }
         public Vector3 moveDirection { get; }
         public float moveLength { get; }
-        public GameObject gameObject { get { return collider.gameObject; } }
         public Transform transform { get { return collider.transform; } }
-        public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
     }
 }

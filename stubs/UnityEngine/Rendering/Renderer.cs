@@ -8,29 +8,10 @@ namespace UnityEngine
 
     public class Texture : Object
     {
-        public virtual int width { get; set; }
-        public virtual int height { get; set; }
-    }
-
-    public class Texture2D : Texture
-    {
-        public Texture2D(int width, int height)
-        {
-            this.width = width;
-            this.height = height;
-        }
     }
 
     public class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; }
-
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
-        {
-            return new Sprite { texture = texture, rect = rect, pivot = pivot, name = texture != null ? texture.name : "" };
-        }
     }
 
     public class Material : Object
@@ -57,7 +38,6 @@ namespace UnityEngine
     public class Mesh : Object
     {
         public Vector3[] vertices = new Vector3[0];
-        public int[] triangles = new int[0];
         public Bounds bounds = new Bounds(Vector3.zero, Vector3.one);
 
         public void RecalculateBounds()
@@ -108,16 +88,6 @@ namespace UnityEngine
             set { sharedMaterial = value; m_Instanced = true; }
         }
 
-        public Material[] materials
-        {
-            get
-            {
-                Material first = material;
-                return sharedMaterials;
-            }
-            set { sharedMaterials = value ?? new Material[0]; m_Instanced = sharedMaterials.Length > 0; }
-        }
-
         // World box of the MeshFilter's mesh, or of a unit cube on the object's transform.
         public Bounds bounds
         {
@@ -132,10 +102,6 @@ namespace UnityEngine
     }
 
     public class MeshRenderer : Renderer
-    {
-    }
-
-    public class SkinnedMeshRenderer : Renderer
     {
     }
 }
