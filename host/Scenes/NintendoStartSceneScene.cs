@@ -1,4 +1,3 @@
-using Game.Gameplay;
 using Game.GUI;
 using UnityEngine;
 using UnityEngine.UI;
@@ -11,13 +10,7 @@ namespace Host
         /// <summary>The menu of the gamepad flavour: main menu, mode selection, difficulty, then the loading screen.</summary>
         private static void BuildNintendoStartScene()
         {
-            Transform root = Add<StartScene>("scene").transform;
-
-            GameObject frontendObject = Object("Frontend", root, typeof(AudioSource));
-            var music = frontendObject.GetComponent<AudioSource>();
-            music.clip = Sound("MenuMusic", 120f);
-            music.loop = true;
-            music.volume = 0f;
+            GameObject frontendObject = MenuFrontend();
             Frontend frontend = frontendObject.AddComponent<Frontend>();
             NintendoStartScreen screen = frontendObject.AddComponent<NintendoStartScreen>();
             screen.Set("m_ClickSound", Sound("Click", 0.2f))

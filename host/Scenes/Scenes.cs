@@ -10,6 +10,18 @@ namespace Host
         public const string House = "House";
         public const string Samples = "Samples";
 
+        /// <summary>A menu's root `scene` (StartScene) and its `Frontend`, playing the menu music from silence.</summary>
+        private static GameObject MenuFrontend()
+        {
+            Transform root = Layout.Add<Game.Gameplay.StartScene>("scene").transform;
+            GameObject frontendObject = Layout.Object("Frontend", root, typeof(AudioSource));
+            var music = frontendObject.GetComponent<AudioSource>();
+            music.clip = Layout.Sound("MenuMusic", 120f);
+            music.loop = true;
+            music.volume = 0f;
+            return frontendObject;
+        }
+
         public static void RegisterAll()
         {
             EngineHost.RegisterScene(StartScreen, BuildStartScreen);

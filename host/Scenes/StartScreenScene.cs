@@ -1,4 +1,3 @@
-using Game.Gameplay;
 using Game.GUI;
 using UnityEngine;
 using UnityEngine.UI;
@@ -11,13 +10,7 @@ namespace Host
         /// <summary>The menu of the touch and keyboard-and-mouse flavours.</summary>
         private static void BuildStartScreen()
         {
-            Transform root = Add<StartScene>("scene").transform;
-
-            GameObject frontendObject = Object("Frontend", root, typeof(AudioSource));
-            var music = frontendObject.GetComponent<AudioSource>();
-            music.clip = Sound("MenuMusic", 120f);
-            music.loop = true;
-            music.volume = 0f;
+            GameObject frontendObject = MenuFrontend();
             Frontend frontend = frontendObject.AddComponent<Frontend>();
             StartScreen screen = frontendObject.AddComponent<StartScreen>();
             screen.Set("m_ClickSound", Sound("Click", 0.2f)).Set("m_LoadingPrefab", LoadingPrefab());
