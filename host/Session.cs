@@ -49,8 +49,9 @@ namespace Host
             {
                 case "wait": Wait(Number(argument)); break;
                 case "press": EngineHost.PressButton(argument); Frame(); break;
-                case "hold": EngineHost.SetButton(argument, true); break;
-                case "release": EngineHost.SetButton(argument, false); break;
+                case "hold": Hold(argument, true); break;
+                case "release": Hold(argument, false); break;
+                case "touch": Drag(argument); break;
                 case "axis":
                     int space = argument.LastIndexOf(' ');
                     EngineHost.SetAxis(argument.Substring(0, space), Number(argument.Substring(space + 1)));
@@ -96,6 +97,33 @@ namespace Host
             foreach (var handler in target.GetComponents<IPointerUpHandler>()) handler.OnPointerUp(data);
             foreach (var handler in target.GetComponents<IPointerClickHandler>()) handler.OnPointerClick(data);
             Frame();
+        }
+
+        /// <summary>
+        /// Pointer down (or up) on the active UI object of that name, handled by it or its parents
+        /// as under a pointer; with no such object, holds (or lets go of) the input button.
+        /// </summary>
+        private static void Hold(string name, bool down)
+        {
+            var target = ActiveObjects().Where(go => go.name == name)
+                .Select(go => go.GetComponentInParent<IPointerDownHandler>() as Component).FirstOrDefault(c => c != null);
+            if (target == null)
+            {
+                EngineHost.SetButton(name, down);
+                return;
+            }
+            var data = new PointerEventData(EventSystem.current);
+            if (down) foreach (var handler in target.GetComponents<IPointerDownHandler>()) handler.OnPointerDown(data);
+            else foreach (var handler in target.GetComponents<IPointerUpHandler>()) handler.OnPointerUp(data);
+        }
+
+        /// <summary>One touch moving for one frame: at screen X Y, by DX DY pixels; then it ends.</summary>
+        private void Drag(string argument)
+        {
+            float[] n = argument.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Select(Number).ToArray();
+            EngineHost.SetTouches(new Touch { position = new Vector2(n[0], n[1]), deltaPosition = new Vector2(n[2], n[3]), phase = TouchPhase.Moved });
+            Frame();
+            EngineHost.SetTouches();
         }
 
         private void SetValue(string argument)

@@ -77,13 +77,7 @@ namespace Tests
             session.Do("axis Vertical 1", "wait 1", "axis Vertical 0");
             Assert.Equal(4f, Player.transform.position.z, 1);
 
-            Touch Drag(float x, Vector2 delta) => new Touch { position = new Vector2(x, 300f), deltaPosition = delta, phase = TouchPhase.Moved };
-            EngineHost.SetTouches(Drag(1000f, new Vector2(100f, 50f)));
-            session.Frame();
-            EngineHost.SetTouches(Drag(200f, new Vector2(300f, 0f)));   // the left half does not look
-            session.Frame();
-            EngineHost.SetTouches();
-            session.Do("wait 0.5");
+            session.Do("touch 1000 300 100 50", "touch 200 300 300 0", "wait 0.5");   // the left half does not look
             Assert.Equal(30f, Yaw, 1);
             Assert.Equal(15f, PitchUp, 1);
         }

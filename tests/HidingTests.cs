@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using Game;
 using Game.Gameplay;
-using Game.GUI;
 using Host;
 using UnityEngine;
 using Xunit;
@@ -118,9 +117,7 @@ namespace Tests
             trap = Director.TrapsManager.SpawnTrap(new Vector3(-7f, 0f, 7f));
             session.Do("wait 0.2");
             Assert.True(player.IsInsideTrap);
-            var control = UnityEngine.Object.FindObjectOfType<HUDTrapEscapeControl>();
-            ((UnityEngine.EventSystems.IPointerDownHandler)control).OnPointerDown(null);
-            session.Do("wait 2.2");
+            session.Do("hold Progress", "wait 2.2");
             Assert.False(player.IsInsideTrap);
             Assert.False(trap.IsActive);
         }

@@ -75,10 +75,8 @@ namespace Tests
             Session session = Play.Start(scene: Scenes.Samples);
             Transform player = Find("Player");
 
-            // Touch drag moves the player sideways (5 px a frame, speed 10: 1/3 unit a frame).
-            EngineHost.SetTouches(new Touch { deltaPosition = new Vector2(5f, 0f) });
-            session.Do("wait 0.5");
-            EngineHost.SetTouches();
+            // A touch drag moves the player sideways (75 px in a frame, speed 10: 10 x 0.2 x 75 / 30 = 5 units).
+            session.Do("touch 900 300 75 0");
             Near(new Vector3(30f, 1f, 18f), player.position);
 
             // Camera follow and look-at keep up with it.
