@@ -83,17 +83,9 @@ namespace Game.Gameplay
 
         private void FadeToVolume(float toVolume)
         {
-            if (toVolume == Audio.volume)
-            {
-                return;
-            }
-
-            // Direction of the step: +1 raises and -1 lowers the volume.
-            float truncatePoint = toVolume > Audio.volume ? 1.0f : -1.0f;
-
-            // Moves one unit of volume per second, so a full 0 to 1 change takes about 1 s; it can
-            // slightly overshoot the target and then step back.
-            Audio.volume = Mathf.Clamp(Audio.volume + (m_FadeOutSpeed * Time.deltaTime * truncatePoint), 0, m_VolumeMax);
+            // Moves one unit of volume per second, so a full 0 to 1 change takes about 1 s, and stops
+            // at the target.
+            Audio.volume = Mathf.Clamp(Mathf.MoveTowards(Audio.volume, toVolume, m_FadeOutSpeed * Time.deltaTime), 0, m_VolumeMax);
         }
 
         private IEnumerator Sounds_Coroutine()
