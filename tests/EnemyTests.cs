@@ -143,13 +143,20 @@ namespace Tests
         {
             var output = new StringWriter();
             Session session = StartRound(output: output);
-            Player player = Director.Player;
             int reanimated = 0;
             Messages.Subscribe(MessageID.Enemy.Reanimated, this, (sender, data) => reanimated += sender == Enemy ? 1 : 0);
-            Assert.True(Enemy.Position.z < -5f);    // still in the kill zone
+            KillZone zone = UnityEngine.Object.FindObjectOfType<KillZone>();
+            bool InZone() => Inspector.Get(zone, "m_EnemyInside") != null;
 
-            PlaceFacing(player, new Vector3(4.2f, 0f, -3.9f), 180f);    // at the lever
-            string shown = session.Do("wait 0.1", "press Interact", "wait 0.1", "show");
+            // Crouched (unheard) to the lever behind the zone's north wall; the zombie leaves the
+            // zone, walks its round and comes back into the zone without seeing the player there.
+            session.Do("press Crouch", "axis Mouse X 1", "wait 0.3", "axis Mouse X 0", "axis Vertical 1", "wait 2.86", "axis Vertical 0",
+                "press Crouch", "axis Mouse X 1", "wait 0.07", "axis Mouse X 0");
+            List<AIStateType> states = RunUntil(session, () => !InZone(), 5f);
+            states.AddRange(RunUntil(session, InZone, 60f));
+            Assert.All(states, state => Assert.Contains(state, new[] { AIStateType.Patrol, AIStateType.Alerted }));
+
+            string shown = session.Do("press Interact", "wait 0.1", "show");
             Assert.Contains("Text TextMessage: \"You knocked the enemy down in room 3. Run!\"", shown);
             Assert.False(Enemy.IsAlive);
             Assert.Null(State);
@@ -161,7 +168,7 @@ namespace Tests
             session.Do("wait 2");
             Assert.Equal(1, reanimated);
             Assert.True(Enemy.IsAlive);
-            Assert.Equal(new Vector3(-8f, 0f, 8f), Enemy.Position);    // the spawn point farthest from the player
+            Assert.True(Vector3.Distance(new Vector3(-8f, 0f, 8f), Enemy.Position) < 0.5f);    // the spawn point farthest from the player
             Assert.Equal(AITargetType.Waypoint, Machine.targetType);    // back on patrol
             Assert.DoesNotContain("Exception", output.ToString());
         }

@@ -229,19 +229,20 @@ namespace Tests
             Assert.Contains("PanClang (Noises", Sounds(session.Do("wait 0.6", "show")));
             Assert.True(Find<Transform>("HangingPan").position.y < 1f);
 
-            // The NPC speaks and steps; its chainsaw runs, quieter from the balcony 2.2 m up, and
-            // sparks on the victim's body.
+            // The NPC speaks and steps; its chainsaw runs, and sparks on the victim's body, seen from
+            // the balcony 2.2 m up (the player turns round, walks up the steps and looks down on the
+            // scene), where the chainsaw is quieter.
             Enter(session, 9f, -8.5f, 0f);
             string sounds = Heard(session, 1.5f);
             Assert.Contains("NPCStep (NPC", sounds);
             Assert.Contains("NPCMumble (NPC", sounds);
             Assert.Contains("ChainsawRunning (Chainsaw, volume 1)", sounds);
-            Director.Player.transform.position = new Vector3(9f, 2.2f, -10.75f);
-            Assert.Contains("ChainsawRunning (Chainsaw, volume 0.3)", Sounds(session.Do("wait 2.5", "show")));
-            NPC man = Director.NPCs.First();
-            Assert.Equal(0f, man.Audio.volume, 2);
-            GameObject sparks = man.transform.Find("Chainsaw/Blade/Sparks").gameObject;
-            Assert.True(Enumerable.Range(0, 60).Count(i => { session.Frame(); return sparks.activeSelf; }) > 20);
+            session.Do("axis Mouse X 1", "wait 0.4", "axis Mouse X 0", "axis Vertical 1", "wait 0.6", "axis Vertical 0",
+                "axis Mouse X 1", "wait 0.4", "axis Mouse X 0");
+            Assert.Equal(2.2f, Director.Player.Position.y, 2);
+            Assert.True(Enumerable.Range(0, 120).Count(i => { session.Frame(); return session.Show().Contains("Sparks ("); }) > 20);
+            Assert.Contains("ChainsawRunning (Chainsaw, volume 0.3)", Sounds(session.Show()));
+            Assert.Equal(0f, Director.NPCs.First().Audio.volume, 2);
         }
     }
 }

@@ -12,9 +12,10 @@ namespace Host
         /// <summary>
         /// The enemy (jobs E1 to E6): each enemy's sight sensor and patrol route around the edge of
         /// the floor; in the south-east corner a wall at x 1.5 (z -9..-6) with a door on an off-mesh
-        /// link that the route crosses, and beyond it the kill zone of room 3 (x 4..9, z -9..-5) with
-        /// its lever; along the north edge an extra lock shown from Hard (or with extra locks) and
-        /// candles shown in Dark mode only.
+        /// link that the route crosses, and beyond it the kill zone of room 3 (x 4..9, z -9..-5), walled
+        /// on the north (x 1.5..7) with its lever on that wall's far side, where the zone's occupant
+        /// cannot see the player standing at it; along the north edge an extra lock shown from Hard
+        /// (or with extra locks) and candles shown in Dark mode only.
         /// </summary>
         static partial void BuildHouseEnemy(HouseLayout h)
         {
@@ -47,10 +48,14 @@ namespace Host
                 .Set("m_AttractEnemyChance", 1f).Set("m_ItemNameTextID", 201).Set("m_ActivationHintTextID", 202)
                 .Set("m_OpenSound", Sound("DoorOpen", 1f)).Set("m_CloseSound", Sound("DoorClose", 1f));
 
-            // The kill zone and the lever beside it that springs it.
+            // The kill zone and the lever that springs it, on the far side of the zone's north wall
+            // (which ends short of the route's east leg at x 8).
+            GameObject north = Object("Wall", h.World, typeof(BoxCollider), typeof(MeshRenderer));
+            north.transform.position = new Vector3(4.25f, 1.1f, -5f);
+            north.GetComponent<BoxCollider>().size = new Vector3(5.5f, 2.2f, 0.2f);
             GameObject lever = Object("KillZoneLever", h.World, typeof(BoxCollider), typeof(MeshRenderer));
             lever.layer = 8;
-            lever.transform.position = new Vector3(4.2f, 1.5f, -4.8f);
+            lever.transform.position = new Vector3(4.2f, 1.5f, -4.75f);
             lever.GetComponent<BoxCollider>().size = new Vector3(0.3f, 0.6f, 0.3f);
             var activator = lever.AddComponent<InteractiveObject>().Set("m_ActivationHintTextID", 216).Set("m_ActivationSound", Sound("LeverPull", 1f));
             GameObject zone = Object("KillZone", h.World, typeof(BoxCollider), typeof(Rigidbody));

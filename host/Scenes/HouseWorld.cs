@@ -16,7 +16,8 @@ namespace Host
         /// x -0.5, interaction x 1), a whisper the manager's scan starts when the player near it
         /// looks at it, and a shining photo. In the strip x 8..10: the NPC scare's trigger (z -9..-8),
         /// the scripted scene (z -5..3), a bottle and a hanging pan (z 3.7..5), the dungeon with a
-        /// hanging body (z 6.5..9.5), and beyond the floor a balcony 2.2 m up (z -11.5..-10).
+        /// hanging body (z 6.5..9.5), and beyond the floor a balcony 2.2 m up (z -11.5..-10) with
+        /// steps up to it (z -10..-8.25).
         /// </summary>
         static partial void BuildHouseWorld(HouseLayout h)
         {
@@ -141,8 +142,14 @@ namespace Host
             scare.Set("m_Spawnpoints", new[] { man });
             WorldTrigger(scare.transform, new Vector3(9f, 1f, -8.5f), 0);
 
-            // The balcony beyond the floor, 2.2 m above the scene.
+            // The balcony beyond the floor, 2.2 m above the scene, and seven steps up to it from the
+            // north (z -8.25..-10), each 0.275 m high, within the player's step height.
             WorldBox("Balcony", world, new Vector3(9f, 2.1f, -10.75f), new Vector3(2f, 0.2f, 1.5f)).tag = "Ground";
+            for (int i = 1; i <= 7; i++)
+            {
+                float top = 0.275f * i;
+                WorldBox("Step", world, new Vector3(9f, top / 2f, -8.125f - 0.25f * i), new Vector3(1f, top, 0.25f)).tag = "Ground";
+            }
         }
 
         /// <summary>A bottle at a table's edge, a hanging pan and the dungeon with a hanging body.</summary>
@@ -200,7 +207,7 @@ namespace Host
             GameObject headModel = Object("HeadModel", head.transform, typeof(MeshRenderer));
             GameObject stump = Object("NeckStump", chest.transform, typeof(MeshRenderer));
             stump.SetActive(false);
-            GameObject spurt = Object("BloodSpurt", chest.transform);
+            GameObject spurt = Object("BloodSpurt", chest.transform, typeof(MeshRenderer));
             spurt.AddComponent<GameplayEffect>().Set("m_Lifetime", 2f);
             spurt.SetActive(false);
             head.AddComponent<SeparableBodypart>().Set("ToHide", new[] { headModel }).Set("ToShow", new[] { stump })
@@ -225,7 +232,7 @@ namespace Host
             blade.transform.localPosition = new Vector3(0f, 0f, 0.4f);
             blade.GetComponent<BoxCollider>().size = new Vector3(0.08f, 0.08f, 0.6f);
             blade.AddComponent<NPCChainSaw>();
-            Add<GameplayEffect>("Sparks", blade.transform).Set("m_Lifetime", 0.3f);
+            Object("Sparks", blade.transform, typeof(MeshRenderer)).AddComponent<GameplayEffect>().Set("m_Lifetime", 0.3f);
             return npc;
         }
 
