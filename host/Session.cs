@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using ProBuilder2.Common;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
@@ -128,8 +129,16 @@ namespace Host
             Camera camera = Camera.main;
             if (camera != null)
             {
-                text.AppendLine("camera sees: " + string.Join(", ", camera.VisibleObjects()
-                    .Select(seen => string.Format(CultureInfo.InvariantCulture, "{0} ({1:0.0} m)", seen.Item1.name, seen.Item2))));
+                var seen = camera.VisibleObjects();
+                text.AppendLine("camera sees: " + string.Join(", ", seen
+                    .Select(s => string.Format(CultureInfo.InvariantCulture, "{0} ({1:0.0} m)", s.Item1.name, s.Item2))));
+                foreach (var s in seen)
+                {
+                    List<string> looks = Looks(s.Item1);
+                    if (looks.Count > 0) text.AppendLine("  " + s.Item1.name + ": " + string.Join("; ", looks));
+                }
+                List<string> moves = CameraMoves(camera);
+                if (moves.Count > 0) text.AppendLine("camera: " + string.Join("; ", moves));
             }
             text.AppendLine("sounds: " + string.Join(", ", AudioSource.Playing.Select(p => string.Format(CultureInfo.InvariantCulture, "{0} ({1}, volume {2:0.##})", p.Item2, p.Item1.name, p.Item1.volume))));
             List<string> labels = EngineHost.CollectGuiLabels();
@@ -161,6 +170,52 @@ namespace Host
             Image image = go.GetComponent<Image>();
             if (image != null && image.fillAmount < 1f && Visible(image)) return string.Format(CultureInfo.InvariantCulture, "Image {0} fill {1:0.##}", go.name, image.fillAmount);
             return null;
+        }
+
+        /// <summary>
+        /// What differs from a seen object's resting look: its facing (up is a positive pitch), a scale
+        /// other than 1, a colour other than its material's (a pb_Object's coloured faces), and the
+        /// parameters set on the animators it and its children carry.
+        /// </summary>
+        private static List<string> Looks(GameObject go)
+        {
+            var looks = new List<string>();
+            Transform t = go.transform;
+            if (Vector3.Angle(t.forward, Vector3.forward) >= 0.5f)
+            {
+                looks.Add(string.Format(CultureInfo.InvariantCulture, "facing yaw {0:0;-0;0} pitch {1:0;-0;0}",
+                    Mathf.DeltaAngle(0f, t.eulerAngles.y), -Mathf.DeltaAngle(0f, t.eulerAngles.x)));
+            }
+            if (t.localScale != Vector3.one) looks.Add("scale " + t.localScale);
+            Renderer renderer = go.GetComponent<Renderer>();
+            if (renderer.sharedMaterial != null && renderer.sharedMaterial.color != renderer.materialColor) looks.Add("colour " + renderer.sharedMaterial.color);
+            pb_Object pb = go.GetComponent<pb_Object>();
+            if (pb != null)
+            {
+                looks.AddRange(pb.faces.Select((face, i) => face.color == Color.white ? null : "face " + i + " colour " + face.color).Where(face => face != null));
+            }
+            AddAnimators(looks, go);
+            return looks;
+        }
+
+        /// <summary>
+        /// The main camera's own changes: its offset and tilt from its resting pose (head bob, shake),
+        /// and the animators of the camera and of the body it sits in (the player's first-person animation).
+        /// </summary>
+        private static List<string> CameraMoves(Camera camera)
+        {
+            var moves = new List<string>();
+            if (camera.offsetFromRest.magnitude >= 0.005f) moves.Add("offset " + camera.offsetFromRest);
+            if (camera.tiltFromRest >= 0.5f) moves.Add(string.Format(CultureInfo.InvariantCulture, "tilt {0:0}", camera.tiltFromRest));
+            CharacterController body = camera.GetComponentInParent<CharacterController>();
+            AddAnimators(moves, body != null ? body.gameObject : camera.gameObject);
+            return moves;
+        }
+
+        private static void AddAnimators(List<string> looks, GameObject go)
+        {
+            List<string> parameters = go.GetComponentsInChildren<Animator>().Where(a => a.enabled).SelectMany(a => a.TakeSetParameters()).ToList();
+            if (parameters.Count > 0) looks.Add("animator " + string.Join(", ", parameters));
         }
 
         private static bool Visible(Graphic graphic)

@@ -178,17 +178,15 @@ namespace Tests
         public void P8_AScareMakesThePlayerBreatheAndShakesTheCameraForItsDuration()
         {
             Session session = StartRound(Flavour.KeyboardMouse);
-            Animator camera = Player.Camera.GetComponent<Animator>();
 
             Player.StartBreathing(3f);                 // as a scary object with breathing and shake calls them
             Player.StartCameraShake(3f, 0.5f);
-            Assert.False(camera.GetBool("shake"));
+            Assert.DoesNotContain("shake", session.Do("show"));
             string shown = session.Do("wait 1", "show");
             Assert.Matches(@"Breath\w* \(Breath, volume", shown);
-            Assert.True(camera.GetBool("shake"));
+            Assert.Contains("camera: animator shake", shown);
 
-            session.Do("wait 2.7");
-            Assert.False(camera.GetBool("shake"));
+            Assert.DoesNotContain("shake", session.Do("wait 2.7", "show"));
             Assert.DoesNotContain("(Breath,", session.Do("wait 2", "show"));
         }
     }

@@ -90,8 +90,7 @@ namespace Tests
             Assert.True(Vector3.Angle(watcher.forward, player.position - watcher.position) < 0.1f);
 
             // Enlarge, destroy after a delay.
-            session.Do("click ButtonEnlarge");
-            Near(Vector3.one * 1.1f, Find("Balloon").localScale, 0.001f);
+            Assert.Contains("Balloon: scale (1.10, 1.10, 1.10)", session.Do("click ButtonEnlarge", "show"));
             session.Do("click ButtonDestroy", "wait 0.5");
             Assert.NotNull(Find("Crate"));
             session.Do("wait 0.6");

@@ -58,12 +58,11 @@ namespace Host
             hidingIcon.gameObject.AddComponent<HDK_UIFade>();
 
             // K2: LHToolkit. The player moves by touch drag (its keyboard branch is never reached).
-            LHCamera follow = Add<LHCamera>("FollowCamera");
-            follow.gameObject.AddComponent<Camera>();
+            LHCamera follow = Object("FollowCamera", null, typeof(MeshRenderer), typeof(Camera)).AddComponent<LHCamera>();
             follow.transform.position = new Vector3(25f, 4f, 10f);
             follow.target = player.transform;
             follow.offset = new Vector3(0f, 3f, -6f);
-            Add<LHLookAt>("Watcher").lookAtObject = player.transform;
+            Object("Watcher", null, typeof(MeshRenderer)).AddComponent<LHLookAt>().lookAtObject = player.transform;
 
             LHEnlarge balloon = Object("Balloon", null, typeof(MeshRenderer)).AddComponent<LHEnlarge>();
             balloon.transform.position = new Vector3(28f, 1f, 16f);

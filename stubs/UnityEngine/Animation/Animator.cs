@@ -1,5 +1,7 @@
 // Stand-in for UnityEngine.Animator (Unity engine): keeps parameters, the played state and IK values; no clips are evaluated.
 using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -14,6 +16,9 @@ namespace UnityEngine
         public Vector3 lookAtPosition { get; private set; }
         public float lookAtWeight { get; private set; }
 
+        // The names that StringToHash was given, for the host's screen dump.
+        private static readonly Dictionary<int, string> s_Names = new Dictionary<int, string>();
+
         // A stable hash of the name (FNV-1a), the same in every run.
         public static int StringToHash(string name)
         {
@@ -21,6 +26,7 @@ namespace UnityEngine
             {
                 uint h = 2166136261;
                 foreach (char c in name ?? "") { h = (h ^ c) * 16777619; }
+                s_Names[(int)h] = name;
                 return (int)h;
             }
         }
@@ -45,16 +51,44 @@ namespace UnityEngine
 
         private void Set(string key, object value) { Values[key] = value; }
 
+        // A parameter; one that is set (true, non-zero) is also kept under "e" until the host shows it.
+        private void SetParameter(int id, object value)
+        {
+            Set("p" + id, value);
+            if (IsSet(value)) { Set("ep" + id, value); }
+        }
+
+        private static bool IsSet(object value) { return value is bool b ? b : value is int i ? i != 0 : (float)value != 0f; }
+
+        /// <summary>
+        /// For the host's screen dump: the parameters set now (true bools by name, non-zero numbers
+        /// as name=value), and those set since the last call but no longer, marked "(earlier)".
+        /// </summary>
+        public List<string> TakeSetParameters()
+        {
+            var shown = new List<string>();
+            foreach (string key in Values.Keys.Where(k => k[0] == 'p').ToList())
+            {
+                bool now = IsSet(Values[key]);
+                if (!now && !Values.ContainsKey("e" + key)) { continue; }
+                object value = now ? Values[key] : Values["e" + key];
+                string name = s_Names.TryGetValue(int.Parse(key.Substring(1)), out string n) ? n : key.Substring(1);
+                shown.Add((value is bool ? name : string.Format(CultureInfo.InvariantCulture, "{0}={1:0.##}", name, value)) + (now ? "" : " (earlier)"));
+                Values.Remove("e" + key);
+            }
+            return shown;
+        }
+
         public void SetBool(string name, bool value) { SetBool(StringToHash(name), value); }
-        public void SetBool(int id, bool value) { Set("p" + id, value); }
+        public void SetBool(int id, bool value) { SetParameter(id, value); }
         public bool GetBool(string name) { return GetBool(StringToHash(name)); }
         public bool GetBool(int id) { return Get("p" + id, false); }
         public void SetInteger(string name, int value) { SetInteger(StringToHash(name), value); }
-        public void SetInteger(int id, int value) { Set("p" + id, value); }
+        public void SetInteger(int id, int value) { SetParameter(id, value); }
         public int GetInteger(string name) { return GetInteger(StringToHash(name)); }
         public int GetInteger(int id) { return Get("p" + id, 0); }
         public void SetFloat(string name, float value) { SetFloat(StringToHash(name), value); }
-        public void SetFloat(int id, float value) { Set("p" + id, value); }
+        public void SetFloat(int id, float value) { SetParameter(id, value); }
         public float GetFloat(string name) { return GetFloat(StringToHash(name)); }
         public float GetFloat(int id) { return Get("p" + id, 0f); }
 

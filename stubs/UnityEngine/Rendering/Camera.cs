@@ -17,6 +17,31 @@ namespace UnityEngine
 
         public float aspect { get { return (float)Screen.width / Screen.height; } }
 
+        // Its resting local pose and its holder's (the parent, such as a head-bob holder), taken when it first starts.
+        private bool m_Rested;
+        private Transform m_Holder;
+        private Vector3 m_RestPosition, m_HolderRestPosition;
+        private Quaternion m_RestRotation;
+
+        internal override void OnEngineEnable()
+        {
+            if (m_Rested) { return; }
+            m_Rested = true;
+            m_Holder = transform.parent;
+            m_HolderRestPosition = m_Holder != null ? m_Holder.localPosition : Vector3.zero;
+            m_RestPosition = transform.localPosition;
+            m_RestRotation = transform.localRotation;
+        }
+
+        // For the host's screen dump: how far the camera and its holder have moved from their resting local places.
+        public Vector3 offsetFromRest
+        {
+            get { return transform.localPosition - m_RestPosition + (m_Holder != null && transform.parent == m_Holder ? m_Holder.localPosition - m_HolderRestPosition : Vector3.zero); }
+        }
+
+        // For the host's screen dump: the angle between the camera's local rotation and its resting one.
+        public float tiltFromRest { get { return Quaternion.Angle(m_RestRotation, transform.localRotation); } }
+
         // The first active and enabled camera on an object tagged MainCamera.
         public static Camera main
         {

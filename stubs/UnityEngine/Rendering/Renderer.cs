@@ -60,6 +60,9 @@ namespace UnityEngine
         public Material[] sharedMaterials = new Material[0];
         private bool m_Instanced;
 
+        // For the host's screen dump: the colour of the material as it was given (white with none).
+        public Color materialColor { get; private set; } = Color.white;
+
         public Material sharedMaterial
         {
             get { return sharedMaterials.Length > 0 ? sharedMaterials[0] : null; }
@@ -68,6 +71,7 @@ namespace UnityEngine
                 if (sharedMaterials.Length == 0) { sharedMaterials = new Material[1]; }
                 sharedMaterials[0] = value;
                 m_Instanced = false;
+                materialColor = value != null ? value.color : Color.white;
             }
         }
 
