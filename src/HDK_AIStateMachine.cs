@@ -12,47 +12,36 @@ using UnityEngine.AI;
 
 public abstract class HDK_AIStateMachine : MonoBehaviour
 {
-    #region Fields
-
     [System.NonSerialized]
     public AITarget VisualThreat = new AITarget();
     [System.NonSerialized]
     public AITarget AudioThreat = new AITarget();
 
-    [SerializeField] private bool m_UseRootRotation = false;
+    [SerializeField] private bool _useRootRotation = false;
     /// <summary>
     /// Full angle of the cone, around the forward direction, in which the player can be seen.
     /// </summary>
-    [SerializeField, Range(0f, 360f)] private float m_FieldOfView = 120f;
+    [SerializeField, Range(0f, 360f)] private float _fieldOfView = 120f;
     /// <summary>
     /// Eye height above the pivot, used when the Enemy has no LookAt transform.
     /// </summary>
-    [SerializeField] private float m_EyeHeight = 1.6f;
+    [SerializeField] private float _eyeHeight = 1.6f;
 
-    protected AITarget m_Target = new AITarget();
+    protected AITarget _target = new AITarget();
 
-    private Enemy m_Owner;
-    private NavMeshAgent m_NavAgent;
-
-    /// <summary>
-    /// Rays blocked by the enemy's own colliders are continued past them at most this many times.
-    /// </summary>
-    private const int MAX_SIGHT_STEPS = 4;
-
-    #endregion
-
-    #region Properties
+    private Enemy _owner;
+    private NavMeshAgent _navAgent;
 
     public Enemy Owner
     {
         get
         {
-            if (m_Owner == null)
+            if (_owner == null)
             {
-                m_Owner = GetComponentInParent<Enemy>();
+                _owner = GetComponentInParent<Enemy>();
             }
 
-            return m_Owner;
+            return _owner;
         }
     }
 
@@ -60,28 +49,28 @@ public abstract class HDK_AIStateMachine : MonoBehaviour
     {
         get
         {
-            if (m_NavAgent == null)
+            if (_navAgent == null)
             {
-                m_NavAgent = GetComponent<NavMeshAgent>();
+                _navAgent = GetComponent<NavMeshAgent>();
             }
 
-            return m_NavAgent;
+            return _navAgent;
         }
     }
 
     public bool useRootRotation
     {
-        get { return m_UseRootRotation; }
+        get { return _useRootRotation; }
     }
 
     public AITargetType targetType
     {
-        get { return m_Target.type; }
+        get { return _target.type; }
     }
 
     public Vector3 targetPosition
     {
-        get { return m_Target.position; }
+        get { return _target.position; }
     }
 
     /// <summary>
@@ -89,18 +78,14 @@ public abstract class HDK_AIStateMachine : MonoBehaviour
     /// </summary>
     public int targetColliderID
     {
-        get { return m_Target.collider != null ? m_Target.collider.GetInstanceID() : -1; }
+        get { return _target.collider != null ? _target.collider.GetInstanceID() : -1; }
     }
-
-    #endregion
-
-    #region Unity
 
     protected virtual void Awake()
     {
         VisualThreat.Clear();
         AudioThreat.Clear();
-        m_Target.Clear();
+        _target.Clear();
     }
 
     /// <summary>
@@ -114,23 +99,19 @@ public abstract class HDK_AIStateMachine : MonoBehaviour
         }
     }
 
-    #endregion
-
-    #region API
-
     public void SetTarget(AITarget target)
     {
-        m_Target = target;
+        _target = target;
     }
 
     public void SetTarget(AITargetType type, Collider collider, Vector3 position, float distance)
     {
-        m_Target.Set(type, collider, position, distance);
+        _target.Set(type, collider, position, distance);
     }
 
     public void ClearTarget()
     {
-        m_Target.Clear();
+        _target.Clear();
     }
 
     /// <summary>
@@ -153,7 +134,7 @@ public abstract class HDK_AIStateMachine : MonoBehaviour
         Vector3 direction = player.Position - transform.position;
         float distance = direction.magnitude;
         direction.y = 0f;
-        if (direction != Vector3.zero && Vector3.Angle(transform.forward, direction) > m_FieldOfView * 0.5f)
+        if (direction != Vector3.zero && Vector3.Angle(transform.forward, direction) > _fieldOfView * 0.5f)
         {
             return;
         }
@@ -190,10 +171,6 @@ public abstract class HDK_AIStateMachine : MonoBehaviour
         return HasLineOfSight(player);
     }
 
-    #endregion
-
-    #region Implementation
-
     private Vector3 GetEyePosition()
     {
         Enemy owner = Owner;
@@ -202,7 +179,7 @@ public abstract class HDK_AIStateMachine : MonoBehaviour
             return owner.LookAt.position;
         }
 
-        return transform.position + Vector3.up * m_EyeHeight;
+        return transform.position + Vector3.up * _eyeHeight;
     }
 
     private bool HasLineOfSight(Player player)
@@ -210,77 +187,10 @@ public abstract class HDK_AIStateMachine : MonoBehaviour
         Vector3 eye = GetEyePosition();
         Vector3 target = player.Collider != null ? player.Collider.bounds.center : player.Position + Vector3.up;
         Vector3 direction = target - eye;
-        float distance = direction.magnitude;
-        if (distance < 0.01f)
-        {
-            return true;
-        }
 
-        direction /= distance;
-        Transform self = Owner != null ? Owner.transform : transform;
-        Vector3 origin = eye;
-        float travelled = 0f;
-
-        for (int i = 0; i < MAX_SIGHT_STEPS; i++)
-        {
-            RaycastHit hit;
-            if (!Physics.Raycast(origin, direction, out hit, distance - travelled, ~0, QueryTriggerInteraction.Ignore))
-            {
-                return true;
-            }
-
-            Transform hitTransform = hit.collider.transform;
-            if (hitTransform.IsChildOf(player.transform))
-            {
-                return true;
-            }
-
-            if (!hitTransform.IsChildOf(self))
-            {
-                return false;
-            }
-
-            // The enemy's own collider: go on from where the ray leaves its bounds.
-            float exit = GetBoundsExitDistance(hit.collider.bounds, origin, direction);
-            if (exit <= 0f)
-            {
-                return false;
-            }
-
-            origin += direction * (exit + 0.01f);
-            travelled += exit + 0.01f;
-            if (travelled >= distance)
-            {
-                return true;
-            }
-        }
-
-        return false;
+        // The ray starts inside the enemy's own collider, which it therefore does not hit.
+        RaycastHit hit;
+        return !Physics.Raycast(eye, direction, out hit, direction.magnitude, ~0, QueryTriggerInteraction.Ignore) ||
+            hit.collider.transform.IsChildOf(player.transform);
     }
-
-    /// <summary>
-    /// Distance along the ray at which it leaves the box (slab method).
-    /// </summary>
-    private static float GetBoundsExitDistance(Bounds bounds, Vector3 origin, Vector3 direction)
-    {
-        float exit = float.MaxValue;
-        exit = GetSlabExit(exit, bounds.min.x, bounds.max.x, origin.x, direction.x);
-        exit = GetSlabExit(exit, bounds.min.y, bounds.max.y, origin.y, direction.y);
-        exit = GetSlabExit(exit, bounds.min.z, bounds.max.z, origin.z, direction.z);
-
-        return exit == float.MaxValue ? 0f : exit;
-    }
-
-    private static float GetSlabExit(float exit, float min, float max, float origin, float direction)
-    {
-        if (Mathf.Abs(direction) < 1e-6f)
-        {
-            return exit;
-        }
-
-        float t = ((direction > 0f ? max : min) - origin) / direction;
-        return Mathf.Min(exit, t);
-    }
-
-    #endregion
 }

@@ -9,26 +9,16 @@ using UnityEngine;
 
 public abstract class HDK_AIZombieState : MonoBehaviour
 {
-    #region Fields
-
     /// <summary>
     /// Both references point at the same machine.
     /// </summary>
     protected HDK_AIStateMachine _stateMachine;
     protected HDK_AIZombieStateMachine _zombieStateMachine;
 
-    #endregion
-
-    #region Properties
-
     public Enemy Owner
     {
         get { return _stateMachine != null ? _stateMachine.Owner : null; }
     }
-
-    #endregion
-
-    #region API
 
     public void SetStateMachine(HDK_AIZombieStateMachine stateMachine)
     {
@@ -56,14 +46,8 @@ public abstract class HDK_AIZombieState : MonoBehaviour
     {
     }
 
-    #endregion
-
-    #region Implementation
-
     protected bool IsPlayerInLineOfSight()
     {
         return _stateMachine != null && _stateMachine.IsPlayerInLineOfSight();
     }
-
-    #endregion
 }

@@ -17,46 +17,44 @@ using UnityEngine.AI;
 
 public class HDK_AIZombieStateMachine : HDK_AIStateMachine
 {
-    #region Fields
-
-    [SerializeField] private HDK_AIWaypointNetwork m_WaypointNetwork;
-    [SerializeField] private AIStateType m_StartState = AIStateType.Patrol;
-    [SerializeField] private float m_MaxHealth = 100f;
+    [SerializeField] private HDK_AIWaypointNetwork _waypointNetwork;
+    [SerializeField] private AIStateType _startState = AIStateType.Patrol;
+    [SerializeField] private float _maxHealth = 100f;
     /// <summary>
     /// Horizontal distance within which the target counts as reached.
     /// </summary>
-    [SerializeField] private float m_StoppingDistance = 0.5f;
+    [SerializeField] private float _stoppingDistance = 0.5f;
     /// <summary>
     /// NavMeshAgent speed per unit of the animator speed the states set.
     /// </summary>
-    [SerializeField] private float m_SpeedMultiplier = 2f;
+    [SerializeField] private float _speedMultiplier = 2f;
     /// <summary>
     /// Seconds after a taunt before the next one is ready.
     /// </summary>
-    [SerializeField] private float m_TauntCooldown = 30f;
+    [SerializeField] private float _tauntCooldown = 30f;
     /// <summary>
     /// Distance at which a point counts as on the NavMesh for SetDestination.
     /// </summary>
-    [SerializeField] private float m_NavMeshSampleDistance = 2f;
+    [SerializeField] private float _navMeshSampleDistance = 2f;
 
-    private readonly Dictionary<AIStateType, HDK_AIZombieState> m_States = new Dictionary<AIStateType, HDK_AIZombieState>();
-    private HDK_AIZombieState m_CurrentState;
-    private AIStateType m_CurrentStateType;
-    private bool m_IsInitialized;
+    private readonly Dictionary<AIStateType, HDK_AIZombieState> _states = new Dictionary<AIStateType, HDK_AIZombieState>();
+    private HDK_AIZombieState _currentState;
+    private AIStateType _currentStateType;
+    private bool _isInitialized;
 
-    private Animator m_Animator;
-    private float m_Speed;
-    private int m_Seeking;
-    private bool m_Feeding;
-    private int m_AttackType;
-    private int m_TauntType;
-    private float m_Health;
+    private Animator _animator;
+    private float _speed;
+    private int _seeking;
+    private bool _feeding;
+    private int _attackType;
+    private int _tauntType;
+    private float _health;
 
-    private bool m_IsTargetReached;
-    private bool m_InMeleeRange;
-    private int m_WaypointIndex = -1;
-    private float m_NextTauntTime;
-    private float m_ReanimateTime;
+    private bool _isTargetReached;
+    private bool _inMeleeRange;
+    private int _waypointIndex = -1;
+    private float _nextTauntTime;
+    private float _reanimateTime;
 
     /// <summary>
     /// Largest height difference at which the target still counts as reached.
@@ -69,20 +67,16 @@ public class HDK_AIZombieStateMachine : HDK_AIStateMachine
     private const string ATTACK_PARAMETER = "attackType";
     private const string TAUNT_PARAMETER = "tauntType";
 
-    #endregion
-
-    #region Properties
-
     public Animator animator
     {
         get
         {
-            if (m_Animator == null)
+            if (_animator == null)
             {
-                m_Animator = GetComponent<Animator>();
+                _animator = GetComponent<Animator>();
             }
 
-            return m_Animator;
+            return _animator;
         }
     }
 
@@ -91,13 +85,13 @@ public class HDK_AIZombieStateMachine : HDK_AIStateMachine
     /// </summary>
     public float speed
     {
-        get { return m_Speed; }
+        get { return _speed; }
         set
         {
-            m_Speed = value;
+            _speed = value;
             if (navAgent != null)
             {
-                navAgent.speed = value * m_SpeedMultiplier;
+                navAgent.speed = value * _speedMultiplier;
             }
 
             if (animator != null)
@@ -109,10 +103,10 @@ public class HDK_AIZombieStateMachine : HDK_AIStateMachine
 
     public int seeking
     {
-        get { return m_Seeking; }
+        get { return _seeking; }
         set
         {
-            m_Seeking = value;
+            _seeking = value;
             if (animator != null)
             {
                 animator.SetInteger(SEEKING_PARAMETER, value);
@@ -122,10 +116,10 @@ public class HDK_AIZombieStateMachine : HDK_AIStateMachine
 
     public bool feeding
     {
-        get { return m_Feeding; }
+        get { return _feeding; }
         set
         {
-            m_Feeding = value;
+            _feeding = value;
             if (animator != null)
             {
                 animator.SetBool(FEEDING_PARAMETER, value);
@@ -135,10 +129,10 @@ public class HDK_AIZombieStateMachine : HDK_AIStateMachine
 
     public int attackType
     {
-        get { return m_AttackType; }
+        get { return _attackType; }
         set
         {
-            m_AttackType = value;
+            _attackType = value;
             if (animator != null)
             {
                 animator.SetInteger(ATTACK_PARAMETER, value);
@@ -148,10 +142,10 @@ public class HDK_AIZombieStateMachine : HDK_AIStateMachine
 
     public int tauntType
     {
-        get { return m_TauntType; }
+        get { return _tauntType; }
         set
         {
-            m_TauntType = value;
+            _tauntType = value;
             if (animator != null)
             {
                 animator.SetInteger(TAUNT_PARAMETER, value);
@@ -161,24 +155,20 @@ public class HDK_AIZombieStateMachine : HDK_AIStateMachine
 
     public float health
     {
-        get { return m_Health; }
+        get { return _health; }
     }
 
     public bool inMeleeRange
     {
-        get { return m_InMeleeRange; }
+        get { return _inMeleeRange; }
     }
 
     public bool isTargetReached
     {
-        get { return m_IsTargetReached; }
+        get { return _isTargetReached; }
     }
 
     public bool IsTrapSpawnPlanned { get; set; }
-
-    #endregion
-
-    #region Unity
 
     protected override void Awake()
     {
@@ -195,10 +185,10 @@ public class HDK_AIZombieStateMachine : HDK_AIStateMachine
             return;
         }
 
-        if (m_Health <= 0f)
+        if (_health <= 0f)
         {
             ClearThreats();
-            if (Time.timeSinceLevelLoad >= m_ReanimateTime)
+            if (Time.timeSinceLevelLoad >= _reanimateTime)
             {
                 Reanimate();
             }
@@ -206,16 +196,16 @@ public class HDK_AIZombieStateMachine : HDK_AIStateMachine
             return;
         }
 
-        if (m_CurrentState == null)
+        if (_currentState == null)
         {
-            EnterState(m_StartState);
+            EnterState(_startState);
         }
 
         UpdateMeleeRange();
         UpdateTargetReached();
 
-        AIStateType next = m_CurrentState.OnUpdate();
-        if (next != m_CurrentStateType && m_States.ContainsKey(next))
+        AIStateType next = _currentState.OnUpdate();
+        if (next != _currentStateType && _states.ContainsKey(next))
         {
             EnterState(next);
         }
@@ -225,19 +215,15 @@ public class HDK_AIZombieStateMachine : HDK_AIStateMachine
 
     private void OnAnimatorIK(int layerIndex)
     {
-        if (m_CurrentState != null)
+        if (_currentState != null)
         {
-            m_CurrentState.OnAnimatorIKUpdated();
+            _currentState.OnAnimatorIKUpdated();
         }
     }
 
-    #endregion
-
-    #region API
-
     public override void OnTriggerEvent(AITriggerEventType type, Collider other)
     {
-        if (m_Health <= 0f)
+        if (_health <= 0f)
         {
             return;
         }
@@ -264,7 +250,7 @@ public class HDK_AIZombieStateMachine : HDK_AIStateMachine
     public Vector3 SetDestination(Vector3 position)
     {
         NavMeshHit hit;
-        if (!NavMesh.SamplePosition(position, out hit, m_NavMeshSampleDistance, navAgent.areaMask))
+        if (!NavMesh.SamplePosition(position, out hit, _navMeshSampleDistance, navAgent.areaMask))
         {
             return Vector3.zero;
         }
@@ -287,16 +273,16 @@ public class HDK_AIZombieStateMachine : HDK_AIStateMachine
         }
 
         int count = network.Waypoints.Count;
-        if (m_WaypointIndex < 0 || m_WaypointIndex >= count)
+        if (_waypointIndex < 0 || _waypointIndex >= count)
         {
-            m_WaypointIndex = GetNearestWaypointIndex(network);
+            _waypointIndex = GetNearestWaypointIndex(network);
         }
         else if (advance)
         {
-            m_WaypointIndex = (m_WaypointIndex + 1) % count;
+            _waypointIndex = (_waypointIndex + 1) % count;
         }
 
-        Vector3 position = network.Waypoints[m_WaypointIndex].position;
+        Vector3 position = network.Waypoints[_waypointIndex].position;
         SetTarget(AITargetType.Waypoint, null, position, Vector3.Distance(transform.position, position));
 
         return position;
@@ -322,12 +308,12 @@ public class HDK_AIZombieStateMachine : HDK_AIStateMachine
     public bool GetIsTauntReady()
     {
         float time = Time.timeSinceLevelLoad;
-        if (time < m_NextTauntTime)
+        if (time < _nextTauntTime)
         {
             return false;
         }
 
-        m_NextTauntTime = time + m_TauntCooldown;
+        _nextTauntTime = time + _tauntCooldown;
         return true;
     }
 
@@ -339,17 +325,17 @@ public class HDK_AIZombieStateMachine : HDK_AIStateMachine
     {
         Initialize();
 
-        if (m_CurrentState != null)
+        if (_currentState != null)
         {
-            m_CurrentState.OnExitState();
-            m_CurrentState = null;
+            _currentState.OnExitState();
+            _currentState = null;
         }
 
-        m_IsTargetReached = false;
+        _isTargetReached = false;
 
-        if (m_Health > 0f)
+        if (_health > 0f)
         {
-            EnterState(m_StartState);
+            EnterState(_startState);
         }
     }
 
@@ -359,23 +345,23 @@ public class HDK_AIZombieStateMachine : HDK_AIStateMachine
     /// </summary>
     public void Kill()
     {
-        if (m_Health <= 0f)
+        if (_health <= 0f)
         {
             return;
         }
 
-        m_Health = 0f;
+        _health = 0f;
 
-        if (m_CurrentState != null)
+        if (_currentState != null)
         {
-            m_CurrentState.OnExitState();
-            m_CurrentState = null;
+            _currentState.OnExitState();
+            _currentState = null;
         }
 
         ClearTarget();
         ClearThreats();
-        m_IsTargetReached = false;
-        m_InMeleeRange = false;
+        _isTargetReached = false;
+        _inMeleeRange = false;
 
         seeking = 0;
         feeding = false;
@@ -388,22 +374,18 @@ public class HDK_AIZombieStateMachine : HDK_AIStateMachine
         }
 
         int knockedDownTime = Owner.GameplayDirector.Difficulty.EnemyRespawnTime;
-        m_ReanimateTime = Time.timeSinceLevelLoad + knockedDownTime;
+        _reanimateTime = Time.timeSinceLevelLoad + knockedDownTime;
     }
-
-    #endregion
-
-    #region Implementation
 
     private void Initialize()
     {
-        if (m_IsInitialized)
+        if (_isInitialized)
         {
             return;
         }
 
-        m_IsInitialized = true;
-        m_Health = m_MaxHealth;
+        _isInitialized = true;
+        _health = _maxHealth;
     }
 
     /// <summary>
@@ -414,44 +396,44 @@ public class HDK_AIZombieStateMachine : HDK_AIStateMachine
         foreach (HDK_AIZombieState state in GetComponents<HDK_AIZombieState>())
         {
             AIStateType type = state.GetStateType();
-            if (m_States.ContainsKey(type))
+            if (_states.ContainsKey(type))
             {
                 continue;
             }
 
-            m_States.Add(type, state);
+            _states.Add(type, state);
             state.SetStateMachine(this);
         }
     }
 
     private void EnterState(AIStateType type)
     {
-        if (m_States.Count == 0)
+        if (_states.Count == 0)
         {
             RegisterStates();
         }
 
         HDK_AIZombieState state;
-        if (!m_States.TryGetValue(type, out state))
+        if (!_states.TryGetValue(type, out state))
         {
             return;
         }
 
-        if (m_CurrentState != null)
+        if (_currentState != null)
         {
-            m_CurrentState.OnExitState();
+            _currentState.OnExitState();
         }
 
         // A new state hears about a target it already stands at.
-        m_IsTargetReached = false;
-        m_CurrentState = state;
-        m_CurrentStateType = type;
-        m_CurrentState.OnEnterState();
+        _isTargetReached = false;
+        _currentState = state;
+        _currentStateType = type;
+        _currentState.OnEnterState();
     }
 
     private void Reanimate()
     {
-        m_Health = m_MaxHealth;
+        _health = _maxHealth;
         ClearTarget();
         ClearState();
 
@@ -469,44 +451,44 @@ public class HDK_AIZombieStateMachine : HDK_AIStateMachine
         Player player = Owner.GameplayDirector.Player;
         if (player == null || !player.IsAlive)
         {
-            m_InMeleeRange = false;
+            _inMeleeRange = false;
             return;
         }
 
         float range = Owner.GameplayDirector.GameSettings.Player.ParalyseRange;
-        m_InMeleeRange = Vector3.Distance(player.Position, transform.position) <= range;
+        _inMeleeRange = Vector3.Distance(player.Position, transform.position) <= range;
     }
 
     private void UpdateTargetReached()
     {
         bool isReached = false;
 
-        if (m_Target.type != AITargetType.None)
+        if (_target.type != AITargetType.None)
         {
-            Vector3 offset = m_Target.position - transform.position;
+            Vector3 offset = _target.position - transform.position;
             float height = Mathf.Abs(offset.y);
             offset.y = 0f;
-            m_Target.distance = offset.magnitude;
-            isReached = m_Target.distance <= m_StoppingDistance && height <= REACHED_HEIGHT;
+            _target.distance = offset.magnitude;
+            isReached = _target.distance <= _stoppingDistance && height <= REACHED_HEIGHT;
         }
 
-        if (isReached == m_IsTargetReached)
+        if (isReached == _isTargetReached)
         {
             return;
         }
 
-        m_IsTargetReached = isReached;
-        m_CurrentState.OnDestinationReached(isReached);
+        _isTargetReached = isReached;
+        _currentState.OnDestinationReached(isReached);
     }
 
     private HDK_AIWaypointNetwork GetWaypointNetwork()
     {
-        if (m_WaypointNetwork == null)
+        if (_waypointNetwork == null)
         {
-            m_WaypointNetwork = FindObjectOfType<HDK_AIWaypointNetwork>();
+            _waypointNetwork = FindObjectOfType<HDK_AIWaypointNetwork>();
         }
 
-        return m_WaypointNetwork;
+        return _waypointNetwork;
     }
 
     private int GetNearestWaypointIndex(HDK_AIWaypointNetwork network)
@@ -526,6 +508,4 @@ public class HDK_AIZombieStateMachine : HDK_AIStateMachine
 
         return nearest;
     }
-
-    #endregion
 }

@@ -13,22 +13,22 @@ public class HDK_AIZombieState_Alerted : HDK_AIZombieState
     /// <summary>
     /// Seconds the zombie stays alerted without anything new before it patrols again.
     /// </summary>
-    [SerializeField] private float m_MaxDuration = 5f;
+    [SerializeField] private float _maxDuration = 5f;
     /// <summary>
     /// Minimum seconds in this state before it leaves for Pursuit or Patrol.
     /// </summary>
-    [SerializeField] private float m_ReactionTime = 0.5f;
+    [SerializeField] private float _reactionTime = 0.5f;
     /// <summary>
     /// Turning speed in degrees per second when not rotated by root motion.
     /// </summary>
-    [SerializeField] private float m_TurnSpeed = 180f;
+    [SerializeField] private float _turnSpeed = 180f;
     /// <summary>
     /// Angle, in degrees, within which the zombie counts as facing its target.
     /// </summary>
-    [SerializeField] private float m_FacingThreshold = 20f;
+    [SerializeField] private float _facingThreshold = 20f;
 
-    private float m_Timer;
-    private float m_ReactionTimer;
+    private float _timer;
+    private float _reactionTimer;
 
     public override AIStateType GetStateType()
     {
@@ -50,8 +50,8 @@ public class HDK_AIZombieState_Alerted : HDK_AIZombieState
         _zombieStateMachine.attackType = 0;
         _zombieStateMachine.speed = 0f;
 
-        m_Timer = m_MaxDuration;
-        m_ReactionTimer = m_ReactionTime;
+        _timer = _maxDuration;
+        _reactionTimer = _reactionTime;
     }
 
     public override void OnExitState()
@@ -73,8 +73,8 @@ public class HDK_AIZombieState_Alerted : HDK_AIZombieState
             return AIStateType.Idle;
         }
 
-        m_Timer -= Time.deltaTime;
-        m_ReactionTimer -= Time.deltaTime;
+        _timer -= Time.deltaTime;
+        _reactionTimer -= Time.deltaTime;
 
         if (_zombieStateMachine.VisualThreat.type == AITargetType.Visual_Player)
         {
@@ -90,10 +90,10 @@ public class HDK_AIZombieState_Alerted : HDK_AIZombieState
         if (_zombieStateMachine.AudioThreat.type == AITargetType.Audio)
         {
             _zombieStateMachine.SetTarget(_zombieStateMachine.AudioThreat);
-            m_Timer = m_MaxDuration;
+            _timer = _maxDuration;
         }
 
-        if (m_Timer <= 0f)
+        if (_timer <= 0f)
         {
             return AIStateType.Patrol;
         }
@@ -128,7 +128,7 @@ public class HDK_AIZombieState_Alerted : HDK_AIZombieState
                 return AIStateType.Alerted;
         }
 
-        if (TurnTowards(lookAt) && m_ReactionTimer <= 0f)
+        if (TurnTowards(lookAt) && _reactionTimer <= 0f)
         {
             return next;
         }
@@ -152,7 +152,7 @@ public class HDK_AIZombieState_Alerted : HDK_AIZombieState
         }
 
         float angle = Vector3.Angle(self.forward, direction);
-        if (angle <= m_FacingThreshold)
+        if (angle <= _facingThreshold)
         {
             _zombieStateMachine.seeking = 0;
             return true;
@@ -164,7 +164,7 @@ public class HDK_AIZombieState_Alerted : HDK_AIZombieState
         if (!_zombieStateMachine.useRootRotation)
         {
             Quaternion rotation = Quaternion.LookRotation(direction);
-            self.rotation = Quaternion.RotateTowards(self.rotation, rotation, m_TurnSpeed * Time.deltaTime);
+            self.rotation = Quaternion.RotateTowards(self.rotation, rotation, _turnSpeed * Time.deltaTime);
         }
 
         return false;

@@ -13,11 +13,11 @@ public class HDK_AIZombieState_Attack : HDK_AIZombieState
     /// <summary>
     /// Seconds between two attacks.
     /// </summary>
-    [SerializeField] private float m_AttackInterval = 1.5f;
-    [SerializeField] private float m_SlerpSpeed = 5f;
+    [SerializeField] private float _attackInterval = 1.5f;
+    [SerializeField] private float _slerpSpeed = 5f;
 
-    private float m_AttackTimer;
-    private Player m_Player;
+    private float _attackTimer;
+    private Player _player;
 
     public override AIStateType GetStateType()
     {
@@ -40,8 +40,8 @@ public class HDK_AIZombieState_Attack : HDK_AIZombieState
         _zombieStateMachine.speed = 0f;
         _zombieStateMachine.navAgent.isStopped = true;
 
-        m_AttackTimer = 0f;
-        m_Player = Owner.GameplayDirector.Player;
+        _attackTimer = 0f;
+        _player = Owner.GameplayDirector.Player;
     }
 
     public override void OnExitState()
@@ -63,22 +63,22 @@ public class HDK_AIZombieState_Attack : HDK_AIZombieState
             return AIStateType.Idle;
         }
 
-        if (m_Player == null || !m_Player.IsAlive)
+        if (_player == null || !_player.IsAlive)
         {
             _zombieStateMachine.ClearTarget();
             return AIStateType.Idle;
         }
 
-        if (m_Player.IsHidden)
+        if (_player.IsHidden)
         {
             return AIStateType.TargetLost;
         }
 
-        Vector3 direction = m_Player.Position - _zombieStateMachine.transform.position;
+        Vector3 direction = _player.Position - _zombieStateMachine.transform.position;
 
         if (!_zombieStateMachine.inMeleeRange)
         {
-            _zombieStateMachine.SetTarget(AITargetType.Visual_Player, m_Player.Collider, m_Player.Position, direction.magnitude);
+            _zombieStateMachine.SetTarget(AITargetType.Visual_Player, _player.Collider, _player.Position, direction.magnitude);
             return AIStateType.Pursuit;
         }
 
@@ -91,16 +91,16 @@ public class HDK_AIZombieState_Attack : HDK_AIZombieState
         if (!_zombieStateMachine.useRootRotation && direction != Vector3.zero)
         {
             Quaternion rotation = Quaternion.LookRotation(direction);
-            _zombieStateMachine.transform.rotation = Quaternion.Slerp(_zombieStateMachine.transform.rotation, rotation, Time.deltaTime * m_SlerpSpeed);
+            _zombieStateMachine.transform.rotation = Quaternion.Slerp(_zombieStateMachine.transform.rotation, rotation, Time.deltaTime * _slerpSpeed);
         }
 
-        m_AttackTimer -= Time.deltaTime;
-        if (m_AttackTimer <= 0f)
+        _attackTimer -= Time.deltaTime;
+        if (_attackTimer <= 0f)
         {
-            m_AttackTimer = m_AttackInterval;
+            _attackTimer = _attackInterval;
             _zombieStateMachine.attackType = 1;
             Owner.Attack();
-            m_Player.Paralyze(Owner);
+            _player.Paralyze(Owner);
         }
 
         return AIStateType.Attack;

@@ -7,13 +7,13 @@ using UnityEngine;
 
 public class HDK_AIZombieState_Idle : HDK_AIZombieState
 {
-    [SerializeField] private float m_MinIdleTime = 2f;
-    [SerializeField] private float m_MaxIdleTime = 5f;
+    [SerializeField] private float _minIdleTime = 2f;
+    [SerializeField] private float _maxIdleTime = 5f;
 
     /// <summary>
     /// Seconds left before the zombie starts patrolling.
     /// </summary>
-    private float m_Timer;
+    private float _timer;
 
     public override AIStateType GetStateType()
     {
@@ -29,7 +29,7 @@ public class HDK_AIZombieState_Idle : HDK_AIZombieState
             return;
         }
 
-        m_Timer = Random.Range(m_MinIdleTime, m_MaxIdleTime);
+        _timer = Random.Range(_minIdleTime, _maxIdleTime);
 
         _zombieStateMachine.NavAgentControl(true, true);
         _zombieStateMachine.seeking = 0;
@@ -64,8 +64,8 @@ public class HDK_AIZombieState_Idle : HDK_AIZombieState
             return AIStateType.Alerted;
         }
 
-        m_Timer -= Time.deltaTime;
-        if (m_Timer <= 0f)
+        _timer -= Time.deltaTime;
+        if (_timer <= 0f)
         {
             return AIStateType.Patrol;
         }

@@ -73,25 +73,13 @@ public class HDK_FireWeapon : MonoBehaviour {
 
 	private Agent FindTarget(Vector3 origin, Vector3 direction)
 	{
-		Transform shooter = manager != null ? manager.Owner : transform.root;
-		float distance = range;
 		RaycastHit hit;
 
-		while(Physics.Raycast(origin, direction, out hit, distance, hitMask, QueryTriggerInteraction.Ignore))
-		{
-			// The ray starts inside the shooter's own body; carry on past it.
-			if(!hit.collider.transform.IsChildOf(shooter))
-				return hit.collider.GetComponentInParent<Agent>();
+		// The ray starts inside the shooter's own body, which it therefore does not hit.
+		if(!Physics.Raycast(origin, direction, out hit, range, hitMask, QueryTriggerInteraction.Ignore))
+			return null;
 
-			float step = hit.distance + 0.01f;
-			origin += direction * step;
-			distance -= step;
-
-			if(distance <= 0f)
-				break;
-		}
-
-		return null;
+		return hit.collider.GetComponentInParent<Agent>();
 	}
 
 	private void PlaySound(AudioClip clip)

@@ -5,7 +5,6 @@
  * newly set weapon replaces the one in the hand.
  */
 using System.Collections;
-using Game.Gameplay;
 using UnityEngine;
 
 public class HDK_WeaponsManager : MonoBehaviour {
@@ -31,15 +30,6 @@ public class HDK_WeaponsManager : MonoBehaviour {
 				return null;
 
 			return currentGun.GetComponent<HDK_FireWeapon>();
-		}
-	}
-
-	public Transform Owner
-	{
-		get
-		{
-			Player player = GetComponentInParent<Player>();
-			return player != null ? player.transform : transform.root;
 		}
 	}
 

@@ -19,7 +19,7 @@ namespace Tests
         private static Animator Door => GameObject.Find("Door").GetComponent<Animator>();
 
         private static AIStateType? State =>
-            ((HDK_AIZombieState)Inspector.Get(Machine, "m_CurrentState"))?.GetStateType();
+            ((HDK_AIZombieState)Inspector.Get(Machine, "_currentState"))?.GetStateType();
 
         /// <summary>
         /// A round from the menu (difficulty as the dropdown's index, 2 = Normal) with input

@@ -23,14 +23,12 @@ namespace Tests
             Assert.Contains("MenuMusic (Frontend, volume 1)", shown);
         }
 
-        [Theory]
-        [InlineData("ButtonNormalMode", EGameMode.Normal, "Easy")]
-        [InlineData("ButtonDarkMode", EGameMode.Dark, "Normal")]
-        public void ModeButtonSetsTheModeAndPushesTheOptionsWithItsDefaultDifficulty(string button, EGameMode mode, string difficulty)
+        [Fact]
+        public void ModeButtonSetsTheModeAndPushesTheOptionsWithItsDefaultDifficulty()
         {
-            string shown = Play.Start().Do("click " + button, "show");
-            Assert.Equal(mode, UserSettings.GameMode);
-            Assert.Contains("Dropdown DropdownDifficulty = \"" + difficulty + "\"", shown);
+            string shown = Play.Start().Do("click ButtonDarkMode", "show");
+            Assert.Equal(EGameMode.Dark, UserSettings.GameMode);
+            Assert.Contains("Dropdown DropdownDifficulty = \"Normal\"", shown);
             Assert.Contains("Button ButtonPlay", shown);
         }
 

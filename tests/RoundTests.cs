@@ -33,7 +33,8 @@ namespace Tests
             Assert.Equal(EGameMode.Dark, Director.GameMode);
             Assert.Equal("Butcher", Director.SpawnManager.Enemy.name);
             Assert.Null(GameObject.Find("Zombie"));
-            Assert.Contains("scene: StartScreen", session.Do("wait 3", "press Cancel", "click ButtonMainMenu", "show"));
+            Assert.Contains("scene: StartScreen", session.Do("wait 3", "press Cancel", "click ButtonMainMenu", "wait 0.1", "show"));
+            Assert.Equal(EDifficulty.Hard, UserSettings.GetDifficulty());
         }
 
         [Fact]

@@ -64,7 +64,7 @@ namespace Host
 
             foreach (Enemy enemy in new[] { h.Zombie, h.Butcher })
             {
-                enemy.GetComponent<HDK_AIZombieStateMachine>().Set("m_WaypointNetwork", route);
+                enemy.GetComponent<HDK_AIZombieStateMachine>().Set("_waypointNetwork", route);
                 // What it sees: the player inside this sphere, in front of it and in line of sight.
                 GameObject sensor = Object("Sensor", enemy.transform, typeof(SphereCollider));
                 var sphere = sensor.GetComponent<SphereCollider>();

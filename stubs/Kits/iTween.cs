@@ -12,7 +12,7 @@ public class iTween : MonoBehaviour
     private Vector3 m_Amount;
     private float m_Time = 1f;
     private float m_Delay;
-    private string m_EaseType = "easeOutExpo";
+    private string m_EaseType = "linear";
     private string m_LoopType = "none";
 
     private float m_Percent;
@@ -23,11 +23,6 @@ public class iTween : MonoBehaviour
     public static Hashtable Hash(params object[] args)
     {
         var table = new Hashtable(args.Length / 2);
-        if (args.Length % 2 != 0)
-        {
-            Debug.LogError("iTween.Hash: odd number of arguments");
-            return null;
-        }
         for (int i = 0; i < args.Length; i += 2) table[args[i]] = args[i + 1];
         return table;
     }
@@ -49,13 +44,10 @@ public class iTween : MonoBehaviour
         iTween tween = target.AddComponent<iTween>();
         tween.m_Kind = kind;
         tween.m_Amount = new Vector3(Number(args, "x", 0f), Number(args, "y", 0f), Number(args, "z", 0f));
-        if (args.ContainsKey("amount")) tween.m_Amount = (Vector3)args["amount"];
         tween.m_Time = Number(args, "time", 1f);
         tween.m_Delay = Number(args, "delay", 0f);
         if (args.ContainsKey("easeType")) tween.m_EaseType = args["easeType"].ToString();
-        if (args.ContainsKey("easetype")) tween.m_EaseType = args["easetype"].ToString();
         if (args.ContainsKey("loopType")) tween.m_LoopType = args["loopType"].ToString();
-        if (args.ContainsKey("looptype")) tween.m_LoopType = args["looptype"].ToString();
     }
 
     private static float Number(Hashtable args, string key, float fallback)
@@ -80,19 +72,8 @@ public class iTween : MonoBehaviour
         Apply(Ease(m_EaseType, m_Percent));
         if (!ended) return;
 
-        switch (m_LoopType.ToLowerInvariant())
-        {
-            case "pingpong":
-                m_Reverse = !m_Reverse;
-                break;
-            case "loop":
-                m_Percent = 0f;
-                m_Applied = 0f;
-                break;
-            default:
-                Destroy(this);
-                break;
-        }
+        if (m_LoopType.ToLowerInvariant() == "pingpong") m_Reverse = !m_Reverse;
+        else Destroy(this);
     }
 
     /// <summary>Moves or rotates by the part of the amount between the last applied fraction and this one.</summary>
@@ -108,8 +89,6 @@ public class iTween : MonoBehaviour
     {
         switch (type.ToLowerInvariant())
         {
-            case "linear":
-                return t;
             case "easeinoutexpo":
                 if (t <= 0f) return 0f;
                 if (t >= 1f) return 1f;
@@ -122,8 +101,6 @@ public class iTween : MonoBehaviour
                 u -= 2f;
                 return 0.5f * (u * u * ((s + 1f) * u + s) + 2f);
             }
-            case "easeoutexpo":
-                return t >= 1f ? 1f : 1f - Mathf.Pow(2f, -10f * t);
             default:
                 return t;
         }

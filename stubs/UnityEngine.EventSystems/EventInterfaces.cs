@@ -13,10 +13,7 @@ namespace UnityEngine.EventSystems
     {
         public BaseEventData(EventSystem eventSystem)
         {
-            currentEventSystem = eventSystem;
         }
-
-        public EventSystem currentEventSystem { get; private set; }
     }
 
     public class PointerEventData : BaseEventData

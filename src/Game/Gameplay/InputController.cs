@@ -69,12 +69,6 @@ namespace Game.Gameplay
             get { return GetControllerType(); }
         }
 
-        public float MovementSpeed
-        {
-            get { return m_MovementSpeed; }
-            set { m_MovementSpeed = value; }
-        }
-
         #endregion //Properties
 
         #region Public

@@ -7,17 +7,12 @@ namespace UnityEngine.AI
     public struct NavMeshHit
     {
         public Vector3 position { get; set; }
-        public float distance { get; set; }
-        public bool hit { get; set; }
     }
 
     public struct OffMeshLinkData
     {
-        public Vector3 startPos { get; internal set; }
         public Vector3 endPos { get; internal set; }
         public OffMeshLink offMeshLink { get; internal set; }
-        public bool valid { get; internal set; }
-        public bool activated { get; internal set; }
     }
 
     public static class NavMesh
@@ -27,7 +22,7 @@ namespace UnityEngine.AI
         // The whole world counts as walkable, so the nearest point is the point itself.
         public static bool SamplePosition(Vector3 sourcePosition, out NavMeshHit hit, float maxDistance, int areaMask)
         {
-            hit = new NavMeshHit { position = sourcePosition, distance = 0f, hit = true };
+            hit = new NavMeshHit { position = sourcePosition };
             return true;
         }
 
@@ -209,7 +204,7 @@ namespace UnityEngine.AI
                     if (onLink)
                     {
                         m_OnLink = true;
-                        m_LinkData = new OffMeshLinkData { startPos = entry, endPos = exit, offMeshLink = link, valid = true, activated = link.activated };
+                        m_LinkData = new OffMeshLinkData { endPos = exit, offMeshLink = link };
                         if (autoTraverseOffMeshLink) { CompleteOffMeshLink(); }
                     }
                 }

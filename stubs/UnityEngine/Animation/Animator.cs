@@ -11,9 +11,6 @@ namespace UnityEngine
         private Dictionary<string, object> m_Values = new Dictionary<string, object>();
         private int m_ValuesOwner;
 
-        public Vector3 lookAtPosition { get; private set; }
-        public float lookAtWeight { get; private set; }
-
         // A stable hash of the name (FNV-1a), the same in every run.
         public static int StringToHash(string name)
         {
@@ -62,8 +59,8 @@ namespace UnityEngine
         {
         }
 
-        public void SetLookAtPosition(Vector3 lookAtPosition) { this.lookAtPosition = lookAtPosition; }
-        public void SetLookAtWeight(float weight) { lookAtWeight = weight; }
+        public void SetLookAtPosition(Vector3 lookAtPosition) { }
+        public void SetLookAtWeight(float weight) { }
 
         public void SetIKPosition(AvatarIKGoal goal, Vector3 goalPosition) { Set("ikp" + goal, goalPosition); }
         public void SetIKPositionWeight(AvatarIKGoal goal, float value) { Set("ikpw" + goal, value); }

@@ -20,7 +20,6 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public float volume = 1f;
-        public float pitch = 1f;
         public bool loop;
         public bool playOnAwake = true;
 
@@ -109,7 +108,7 @@ namespace UnityEngine
                 m_Delay = 0f;
             }
             float length = clip != null ? clip.length : 0f;
-            m_Time += dt * Mathf.Abs(pitch);
+            m_Time += dt;
             if (m_Time < length) { return; }
             if (loop && length > 0f) { m_Time %= length; } else { Stop(); }
         }

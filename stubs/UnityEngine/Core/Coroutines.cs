@@ -13,14 +13,6 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { m_Seconds = seconds; }
     }
 
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-        public object Current => null;
-        public bool MoveNext() => keepWaiting;
-        public virtual void Reset() { }
-    }
-
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; }
@@ -69,7 +61,6 @@ namespace UnityEngine
                 case WaitForSeconds _: return Time.time >= m_WaitUntil;
                 case Coroutine c: return c.m_Done;
                 case AsyncOperation op: return op.isDone;
-                case IEnumerator custom: return !custom.MoveNext();
                 default: return true;
             }
         }
@@ -90,7 +81,7 @@ namespace UnityEngine
                     continue;
                 }
                 object current = top.Current;
-                if (current is IEnumerator nested && !(current is CustomYieldInstruction))
+                if (current is IEnumerator nested)
                 {
                     m_Stack.Push(nested);
                     continue;

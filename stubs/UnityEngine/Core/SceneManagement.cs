@@ -4,8 +4,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single }
-
     internal sealed class SceneData
     {
         private static int s_NextHandle;
@@ -52,15 +50,13 @@ namespace UnityEngine.SceneManagement
             s_Registry[name] = build;
         }
 
-        public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
-        public static void LoadScene(string sceneName, LoadSceneMode mode)
+        public static void LoadScene(string sceneName)
         {
             if (!Check(sceneName)) return;
             s_Pending = (sceneName, null);
         }
 
-        public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(sceneName, LoadSceneMode.Single);
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
+        public static AsyncOperation LoadSceneAsync(string sceneName)
         {
             if (!Check(sceneName)) return null;
             var op = new AsyncOperation();

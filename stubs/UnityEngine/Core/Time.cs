@@ -8,9 +8,7 @@ namespace UnityEngine
         public static float deltaTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static float time { get; private set; }
-        public static float unscaledTime { get; private set; }
         public static float timeSinceLevelLoad { get; internal set; }
-        public static float realtimeSinceStartup { get; private set; }
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static int frameCount { get; private set; }
         public static float timeScale { get => s_TimeScale; set => s_TimeScale = value < 0f ? 0f : value; }
@@ -21,14 +19,12 @@ namespace UnityEngine
             unscaledDeltaTime = dt;
             deltaTime = dt * s_TimeScale;
             time += deltaTime;
-            unscaledTime += dt;
             timeSinceLevelLoad += deltaTime;
-            realtimeSinceStartup += dt;
         }
 
         internal static void Reset()
         {
-            deltaTime = unscaledDeltaTime = time = unscaledTime = timeSinceLevelLoad = realtimeSinceStartup = 0f;
+            deltaTime = unscaledDeltaTime = time = timeSinceLevelLoad = 0f;
             frameCount = 0;
             s_TimeScale = 1f;
             fixedDeltaTime = 0.02f;

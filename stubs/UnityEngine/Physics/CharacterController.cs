@@ -82,11 +82,7 @@ namespace UnityEngine
             isGrounded = (flags & CollisionFlags.Below) != 0;
             if (ground != null)
             {
-                Bounds gb = ground.bounds;
-                Vector3 p = transform.position;
-                ControllerColliderHit hit = new ControllerColliderHit(this, ground,
-                    new Vector3(p.x, gb.max.y, p.z), Vector3.up, motion.normalized, motion.magnitude);
-                Engine.SendMessageToBehaviours(gameObject, "OnControllerColliderHit", hit);
+                Engine.SendMessageToBehaviours(gameObject, "OnControllerColliderHit", new ControllerColliderHit(ground));
             }
             return flags;
         }
@@ -94,22 +90,9 @@ namespace UnityEngine
 
     public class ControllerColliderHit
     {
-        internal ControllerColliderHit(CharacterController controller, Collider collider, Vector3 point, Vector3 normal, Vector3 moveDirection, float moveLength)
-        {
-            this.controller = controller;
-            this.collider = collider;
-            this.point = point;
-            this.normal = normal;
-            this.moveDirection = moveDirection;
-            this.moveLength = moveLength;
-        }
+        internal ControllerColliderHit(Collider collider) { this.collider = collider; }
 
-        public CharacterController controller { get; }
         public Collider collider { get; }
-        public Vector3 point { get; }
-        public Vector3 normal { get; }
-        public Vector3 moveDirection { get; }
-        public float moveLength { get; }
         public Transform transform { get { return collider.transform; } }
     }
 }

@@ -7,8 +7,6 @@ namespace UnityEngine
 
     public struct RaycastHit
     {
-        public Vector3 point { get; set; }
-        public Vector3 normal { get; set; }
         public float distance { get; set; }
         public Collider collider { get; internal set; }
     }
@@ -19,7 +17,6 @@ namespace UnityEngine
         public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
 
         public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
-        public static bool queriesHitTriggers = true;
 
         private const float Eps = 0.001f;
         private static bool s_Dirty = true;
@@ -105,18 +102,12 @@ namespace UnityEngine
         private static bool Accepts(Collider c, int layerMask, QueryTriggerInteraction q)
         {
             if (((1 << c.gameObject.layer) & layerMask) == 0) { return false; }
-            if (c.isTrigger)
-            {
-                if (q == QueryTriggerInteraction.Ignore) { return false; }
-                if (q == QueryTriggerInteraction.UseGlobal && !queriesHitTriggers) { return false; }
-            }
-            return true;
+            return !c.isTrigger || q != QueryTriggerInteraction.Ignore;
         }
 
         // Distance along the ray to the shape grown by radius; -1 for a miss, 0 with inside = true when the origin is already in it.
-        private static float Cast(Collider c, Vector3 o, Vector3 d, float radius, out Vector3 normal, out bool inside)
+        private static float Cast(Collider c, Vector3 o, Vector3 d, float radius, out bool inside)
         {
-            normal = -d;
             inside = false;
             SphereCollider sphere = c as SphereCollider;
             if (sphere != null)
@@ -128,15 +119,12 @@ namespace UnityEngine
                 float bq = Vector3.Dot(oc, d);
                 float disc = bq * bq - (oc.sqrMagnitude - r * r);
                 if (disc < 0f || bq > 0f) { return -1f; }
-                float t = -bq - Mathf.Sqrt(disc);
-                normal = (o + d * t - center).normalized;
-                return t;
+                return -bq - Mathf.Sqrt(disc);
             }
             Bounds b = c.bounds;
             Vector3 grow = new Vector3(radius, radius, radius);
             Vector3 min = b.min - grow, max = b.max + grow;
             float tmin = float.NegativeInfinity, tmax = float.PositiveInfinity;
-            int enter = -1;
             for (int k = 0; k < 3; k++)
             {
                 float ok = Axis(o, k), dk = Axis(d, k), lo = Axis(min, k), hi = Axis(max, k);
@@ -147,14 +135,12 @@ namespace UnityEngine
                 }
                 float t1 = (lo - ok) / dk, t2 = (hi - ok) / dk;
                 if (t1 > t2) { float s = t1; t1 = t2; t2 = s; }
-                if (t1 > tmin) { tmin = t1; enter = k; }
+                if (t1 > tmin) { tmin = t1; }
                 if (t2 < tmax) { tmax = t2; }
                 if (tmin > tmax) { return -1f; }
             }
             if (tmax < 0f) { return -1f; }
-            if (tmin < 0f || enter < 0) { inside = true; return 0f; }
-            float sign = Axis(d, enter) > 0f ? -1f : 1f;
-            normal = enter == 0 ? new Vector3(sign, 0f, 0f) : enter == 1 ? new Vector3(0f, sign, 0f) : new Vector3(0f, 0f, sign);
+            if (tmin < 0f) { inside = true; return 0f; }
             return tmin;
         }
 
@@ -166,14 +152,14 @@ namespace UnityEngine
             foreach (Collider c in LiveColliders())
             {
                 if (!Accepts(c, layerMask, q)) { continue; }
-                float t = Cast(c, origin, d, radius, out Vector3 n, out bool inside);
+                float t = Cast(c, origin, d, radius, out bool inside);
                 if (inside)
                 {
-                    if (keepInside) { hits.Add(new RaycastHit { collider = c, distance = 0f, point = Vector3.zero, normal = -d }); }
+                    if (keepInside) { hits.Add(new RaycastHit { collider = c, distance = 0f }); }
                     continue;
                 }
                 if (t < 0f || t > maxDistance) { continue; }
-                hits.Add(new RaycastHit { collider = c, distance = t, normal = n, point = origin + d * t - n * radius });
+                hits.Add(new RaycastHit { collider = c, distance = t });
             }
             hits.Sort((x, y) => x.distance.CompareTo(y.distance));
             return hits;

@@ -1,13 +1,9 @@
-// Stand-in for UnityEngine renderers, meshes, materials, shaders, textures and sprites (Unity engine): data only, nothing is drawn.
+// Stand-in for UnityEngine renderers, meshes, materials, shaders and sprites (Unity engine): data only, nothing is drawn.
 namespace UnityEngine
 {
     public class Shader : Object
     {
         public static Shader Find(string name) { return new Shader { name = name }; }
-    }
-
-    public class Texture : Object
-    {
     }
 
     public class Sprite : Object
@@ -16,22 +12,17 @@ namespace UnityEngine
 
     public class Material : Object
     {
-        public Shader shader;
         public Color color = Color.white;
-        public Texture mainTexture;
 
         public Material(Shader shader)
         {
-            this.shader = shader;
             name = shader != null ? shader.name : "";
         }
 
         public Material(Material source)
         {
-            shader = source.shader;
             name = source.name;
             color = source.color;
-            mainTexture = source.mainTexture;
         }
     }
 
