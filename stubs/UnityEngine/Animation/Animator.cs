@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Animator (Unity engine): keeps parameters, the played state and IK values; no clips are evaluated.
+// Stand-in for UnityEngine.Animator (Unity engine): keeps parameters and IK values; no clips or states are evaluated.
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
@@ -12,9 +12,6 @@ namespace UnityEngine
         // Parameters and IK goals by key; a copy made by Instantiate takes its own dictionary on first use.
         private Dictionary<string, object> m_Values = new Dictionary<string, object>();
         private int m_ValuesOwner;
-
-        public Vector3 lookAtPosition { get; private set; }
-        public float lookAtWeight { get; private set; }
 
         // The names that StringToHash was given, for the host's screen dump.
         private static readonly Dictionary<int, string> s_Names = new Dictionary<int, string>();
@@ -96,8 +93,8 @@ namespace UnityEngine
         {
         }
 
-        public void SetLookAtPosition(Vector3 lookAtPosition) { this.lookAtPosition = lookAtPosition; }
-        public void SetLookAtWeight(float weight) { lookAtWeight = weight; }
+        public void SetLookAtPosition(Vector3 lookAtPosition) { }
+        public void SetLookAtWeight(float weight) { }
 
         public void SetIKPosition(AvatarIKGoal goal, Vector3 goalPosition) { Set("ikp" + goal, goalPosition); }
         public void SetIKPositionWeight(AvatarIKGoal goal, float value) { Set("ikpw" + goal, value); }
