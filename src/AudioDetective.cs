@@ -19,9 +19,10 @@ public class AudioDetective : MonoBehaviour
         {
             foreach( AudioSource source in sources)
             {
-                if (source.isPlaying)
+                // A source destroyed since Start is skipped; one playing only one-shots has no clip.
+                if (source != null && source.isPlaying)
                 {
-                    Debug.Log(source.name + " is playing " + source.clip.name);
+                    Debug.Log(source.name + " is playing " + (source.clip != null ? source.clip.name : "one-shot sounds"));
                 }
             }
 

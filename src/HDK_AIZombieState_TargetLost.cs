@@ -3,8 +3,9 @@
  * place, waits a random time at one, drops a trap there, and then leaves for Alerted. On entry it
  * picks an end time 10 to 25 s away, copies the hiding place's waypoints, resets the combat flags
  * and chooses a destination. Vector3.zero in m_Destination means no destination, either because no
- * usable waypoint was found or because a trap has been placed; OnUpdate then plans a patrol trap
- * and returns Alerted. A visible unhidden player, a light, a sound or food ends the search first.
+ * usable waypoint was found or because a trap has been placed; OnUpdate then returns Alerted, with
+ * a patrol trap planned if none was placed (after a placed one, its chance decides). A visible
+ * unhidden player, a light, a sound or food ends the search first.
  */
 using System.Collections.Generic;
 using UnityEngine;
@@ -29,6 +30,7 @@ public class HDK_AIZombieState_TargetLost : HDK_AIZombieState
     private float m_SpawnTrapTime;
     private List<Vector3> m_Waypoints = new List<Vector3>();
     private Vector3 m_Destination = Vector3.zero;
+    private bool m_IsTrapSpawned;
     private Game.Gameplay.Player m_PlayerTarget;
 
     public override AIStateType GetStateType() 
@@ -58,6 +60,7 @@ public class HDK_AIZombieState_TargetLost : HDK_AIZombieState
         this._zombieStateMachine.ClearTarget();
         this._zombieStateMachine.navAgent.isStopped = true;
         this.m_SpawnTrapTime = 0f;
+        this.m_IsTrapSpawned = false;
         this.SetNextDestination();
     }
 
@@ -140,9 +143,12 @@ public class HDK_AIZombieState_TargetLost : HDK_AIZombieState
         }
         else
         {
-            // With no destination left, a patrol trap is always planned before returning to
-            // Alerted.
-            this._zombieStateMachine.IsTrapSpawnPlanned = true;
+            // With no destination left, a patrol trap is planned before returning to Alerted,
+            // unless a trap was placed here: then TrySpawnTrap's roll has decided.
+            if (!this.m_IsTrapSpawned)
+            {
+                this._zombieStateMachine.IsTrapSpawnPlanned = true;
+            }
             return AIStateType.Alerted;
         }
 
@@ -283,6 +289,7 @@ public class HDK_AIZombieState_TargetLost : HDK_AIZombieState
         this.m_SpawnTrapTime = 0f;
         
         this._zombieStateMachine.SpawnTrap(this.m_Destination);
+        this.m_IsTrapSpawned = true;
         float random = UnityEngine.Random.Range(0f, 1f);
         // With the default 0.5 chance, about half of the placed traps also plan one for the next
         // patrol.
@@ -291,8 +298,7 @@ public class HDK_AIZombieState_TargetLost : HDK_AIZombieState
             this._zombieStateMachine.IsTrapSpawnPlanned = true;
         }
         
-        // Clearing the destination makes the next OnUpdate leave for Alerted with a patrol trap
-        // planned.
+        // Clearing the destination makes the next OnUpdate leave for Alerted.
         this.m_Destination = Vector3.zero;
     }
 }

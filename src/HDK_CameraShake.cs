@@ -13,6 +13,12 @@ public class HDK_CameraShake : MonoBehaviour {
 	//Getting the camera original position
 	public Vector3 originalPosition;
 
+    // A strength set in the inspector decays like one passed to Shake.
+    void Start()
+    {
+        shakeStrength = shake;
+    }
+
     public void Shake(float value)
     {
         shake = value;

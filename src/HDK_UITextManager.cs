@@ -18,6 +18,8 @@ public class HDK_UITextManager : MonoBehaviour {
 
     public void ShowTextInfo(string text)
     {
+        // An earlier message's timer stops, so it does not clear the new one early.
+        StopAllCoroutines();
         StartCoroutine(ShowText(text));
     }
     IEnumerator ShowText(string text)

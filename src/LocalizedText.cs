@@ -63,5 +63,8 @@ public class LocalizedText : Text
     private void SetTextDirty()
     {
         m_DisplayText = null;
+        // As a Text does when its text changes, so the new text is laid out and drawn.
+        SetVerticesDirty();
+        SetLayoutDirty();
     }
 }

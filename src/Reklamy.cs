@@ -33,10 +33,9 @@ public class Reklamy : MonoBehaviour {
 			Advertisement.Show()	;
 			reklama=true;
 
+			// Scheduled only after an ad was shown, so no earlier reset cuts its 30 seconds short.
+			Invoke("ReklamaON",30);
 		}
-		// Scheduled even when no ad was ready; ReklamaON then just clears a flag that is already
-		// false.
-		Invoke("ReklamaON",30);
 		
 	}
 	void ReklamaON(){

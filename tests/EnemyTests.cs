@@ -94,25 +94,41 @@ namespace Tests
             Assert.True(Vector3.Distance(door, Enemy.Position) < distance - 1f);
         }
 
-        [Fact]
-        public void E3_APlayerHidingInPursuitIsLostSearchedForAndTrapped()
+        private static List<Trap> Traps => (List<Trap>)Inspector.Get(Director.TrapsManager, "m_SpawnedTraps");
+
+        /// <summary>
+        /// A round in which the player hides in the wardrobe from the pursuit, run until the search
+        /// of the hiding place lays its trap there; the search plans a trap for the patrol at the
+        /// given chance.
+        /// </summary>
+        private static Session HideUntilTheSearchLaysATrap(float patrolTrapChance)
         {
             Session session = StartRound();
+            Enemy.GetComponent<HDK_AIZombieState_TargetLost>().Set("m_PatrolTrapChance", patrolTrapChance);
             Player player = Director.Player;
             player.transform.position = new Vector3(-4f, 0f, 4f);    // in the wardrobe's hiding area
             RunUntil(session, () => State == AIStateType.Pursuit, 20f);
             session.Do("press Hide");
             Assert.True(player.IsHidden);
 
-            var traps = (List<Trap>)Inspector.Get(Director.TrapsManager, "m_SpawnedTraps");
             RunUntil(session, () => State == AIStateType.TargetLost, 0.5f);
             Assert.Equal(AITargetType.Waypoint, Machine.targetType);
             Vector3 searched = Machine.targetPosition;
             Assert.Contains(searched, new[] { new Vector3(-4f, 0f, 3f), new Vector3(-4f, 0f, 5f) });
-            Assert.Equal(new[] { AIStateType.TargetLost, AIStateType.Alerted }, RunUntil(session, () => traps.Count == 1, 15f));
-            Assert.Equal(searched, traps[0].Position);
-            Assert.True(Machine.IsTrapSpawnPlanned);
+            Assert.Equal(new[] { AIStateType.TargetLost, AIStateType.Alerted }, RunUntil(session, () => Traps.Count == 1, 15f));
+            Assert.Equal(searched, Traps[0].Position);
+            return session;
+        }
 
+        [Fact]
+        public void E3_APlayerHidingInPursuitIsLostSearchedForAndTrapped()
+        {
+            HideUntilTheSearchLaysATrap(0.5f);
+            Assert.False(Machine.IsTrapSpawnPlanned);    // this search's roll is above the chance
+
+            Session session = HideUntilTheSearchLaysATrap(1f);
+            Assert.True(Machine.IsTrapSpawnPlanned);
+            List<Trap> traps = Traps;
             RunUntil(session, () => traps.Count == 2, 15f);    // on patrol
             Assert.Equal(AIStateType.Patrol, State);
             Assert.False(Machine.IsTrapSpawnPlanned);

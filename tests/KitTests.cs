@@ -72,10 +72,15 @@ namespace Tests
         [Fact]
         public void K2_LHToolkitDoesItsJobs()
         {
+            // With the keyboard, the Horizontal axis moves the player along its own x (speed 10: 5 units in 0.5 s).
             Session session = Play.Start(scene: Scenes.Samples);
             Transform player = Find("Player");
+            session.Do("axis Horizontal 1", "wait 0.5", "axis Horizontal 0");
+            Near(new Vector3(20f, 1f, 18f), player.position);
 
-            // A touch drag moves the player sideways (75 px in a frame, speed 10: 10 x 0.2 x 75 / 30 = 5 units).
+            // On a touch device a drag moves it sideways (75 px in a frame, speed 10: 10 x 0.2 x 75 / 30 = 5 units).
+            session = Play.Start(Flavour.Touch, Scenes.Samples);
+            player = Find("Player");
             session.Do("touch 900 300 75 0");
             Near(new Vector3(30f, 1f, 18f), player.position);
 

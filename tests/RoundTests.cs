@@ -4,6 +4,7 @@ using Game;
 using Game.Gameplay;
 using Host;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Tests
@@ -110,6 +111,23 @@ namespace Tests
             Assert.DoesNotContain("TextPaused", session.Do("press Cancel", "show"));
             Assert.Contains("scene: StartScreen", session.Do("wait 5.5", "show"));
             Assert.DoesNotContain("Exception", output.ToString());
+        }
+
+        [Fact]
+        public void R2_TheNextAttemptsBannerShowsItsBackgroundAfterAFadeOutWholeOrCutShort()
+        {
+            Session session = StartRound();    // Normal mode on Easy: no enemy
+            session.Do("wait 5");    // the first banner has faded out
+            Player player = Director.Player;
+            player.TakeDamage(player.Health);
+            session.Do("wait 0.1");
+            Image background = GameObject.Find("RespawnView").transform.Find("Background").GetComponent<Image>();
+            Assert.Equal(1f, background.canvasRenderer.GetAlpha());
+
+            session.Do("wait 3.2");    // the banner is fading out
+            player.TakeDamage(player.Health);
+            Assert.Contains("Text TextRespawn: \"Attempt 3\"", session.Do("wait 1", "show"));
+            Assert.Equal(1f, background.canvasRenderer.GetAlpha());
         }
 
         [Fact]

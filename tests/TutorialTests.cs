@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Game;
@@ -83,6 +84,17 @@ namespace Tests
             session = StartRound(keepSettings: true);
             Assert.Equal("", Hint(session.Do("wait 6.5", "axis Vertical 1", "wait 3", "show")));
             Assert.True(Director.TutorialManager.IsTutorialFinished);
+        }
+
+        [Fact]
+        public void TheCrouchThatFinishesItsHintStillReachesTheListenersAfterTheTutorial()
+        {
+            Session session = StartRound();
+            session.Do("wait 1");    // the level is in: a listener after the tutorial's
+            var crouches = new List<object>();
+            Messages.Subscribe(MessageID.Player.Crouch, crouches, (sender, data) => crouches.Add(data));
+            session.Do("wait 3.5", "press Crouch", "wait 0.1");
+            Assert.Equal(new object[] { true }, crouches);
         }
 
         [Fact]

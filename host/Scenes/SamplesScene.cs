@@ -57,7 +57,7 @@ namespace Host
             hidingIcon.color = new Color(1f, 1f, 1f, 0f);
             hidingIcon.gameObject.AddComponent<HDK_UIFade>();
 
-            // K2: LHToolkit. The player moves by touch drag (its keyboard branch is never reached).
+            // K2: LHToolkit. The player moves by touch drag on a touch device, by the Horizontal axis elsewhere.
             LHCamera follow = Object("FollowCamera", null, typeof(MeshRenderer), typeof(Camera)).AddComponent<LHCamera>();
             follow.transform.position = new Vector3(25f, 4f, 10f);
             follow.target = player.transform;

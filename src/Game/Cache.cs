@@ -44,7 +44,7 @@ namespace Game
 			{
 				obj = CreateItem(id);
 				
-				if (m_Increment > 1)
+				if (m_Increment > 0)
 				{
 					CreateItems(id, m_Increment);
 				}

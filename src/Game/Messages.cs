@@ -37,8 +37,9 @@ namespace Game
                 return;
             }
 
-            // Call subscribers
-            List<ReceiverData> subscribers = data.Subscribers;
+            // Call subscribers: a copy, so a callback that unsubscribes during the send does not
+            // make the loop skip the subscriber after it
+            List<ReceiverData> subscribers = new List<ReceiverData>(data.Subscribers);
             for (int i = 0; i < subscribers.Count; i++)
             {
                 // Every subscriber receives the same sender and parameter; param defaults to null

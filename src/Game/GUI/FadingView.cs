@@ -65,6 +65,10 @@ namespace Game.GUI {
 			base.OnOpen();
 			// always reset the cross-fade flag to avoid auto-close to happen on switched views
 			IsFadeOutClosing = false;
+			// a fade-out cut short by a direct Close must not run on, and the tint that a fade-out
+			// left goes back to white so the reopened background shows
+			m_IsFadingOut = false;
+			m_Background.CrossFadeColor(Color.white, 0.0f, true, true);
 			// if fade in is disabled, show background immediately
 			if (m_FadeInDuration <= 0.0f) {
 				m_Background.color = m_ToColor;

@@ -366,6 +366,11 @@ namespace Game.GUI
         {
             const bool crouchingAvailable = true;
 
+            if (Frontend.GameplayDirector == null)
+            {
+                return;
+            }
+
             if (Frontend.GameplayDirector.IsGameRunning == false)
             {
                 return;

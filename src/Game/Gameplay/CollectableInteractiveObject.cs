@@ -121,9 +121,9 @@ namespace Game.Gameplay {
             PlayOneShot(m_TakeSound);
 
             // Collision with the player is switched off only once; the pair stays ignored after
-            // later drops.
+            // later drops. Inactive children count, as OnTake may have hidden the item.
             if (!m_IsCollisionSet) {
-                Physics.IgnoreCollision(player.Collider, GetComponentInChildren<Collider>(), true);
+                Physics.IgnoreCollision(player.Collider, GetComponentInChildren<Collider>(true), true);
                 m_IsCollisionSet = true;
             }
         }

@@ -189,9 +189,10 @@ namespace Game.Gameplay {
       var data = NavMeshAgent.currentOffMeshLinkData;
 
       var door = data.offMeshLink.GetComponentInChildren<OpenableInteractiveObject>();
-      // Links with no AI-usable door are left alone and the agent waits on the link; OnUpdate
-      // tries again next frame.
+      // Links with no AI-usable door are left alone and the agent waits on the link; the handle
+      // is cleared a frame later, once OnUpdate has stored it, and OnUpdate then tries again.
       if (door == null || !door.IsUsableByAI) {
+        yield return null;
         m_OffMeshLinkCoroutine = null;
         yield break;
       }
@@ -200,10 +201,11 @@ namespace Game.Gameplay {
         yield return TraverseOffMeshLink(data);
       }
       else {
-        // If the interaction does not finish, the coroutine is cleared so a later update can try
-        // again.
+        // If the interaction does not finish, the coroutine is cleared (a frame later, as above)
+        // so a later update can try again.
         var finished = door.Interact(this);
         if (!finished) {
+          yield return null;
           m_OffMeshLinkCoroutine = null;
           yield break;
         }

@@ -81,7 +81,7 @@ namespace Game.Gameplay {
 
         void OnDrawGizmos() {
             // The gizmo draws only the first collider that is a trigger; a non-trigger box here is
-            // not the hiding area.
+            // not the hiding area, and without a trigger box nothing is drawn.
             BoxCollider[] boxColliders = GetComponents<BoxCollider>();
             BoxCollider boxCollider = null;
             for (int i = 0; i < boxColliders.SafeLength(); i++) {
@@ -91,10 +91,11 @@ namespace Game.Gameplay {
                 }
             }
 
+            if (boxCollider == null) { return; }
+
             Gizmos.color = new Color(0, 255, 0, 0.25f);
             Matrix4x4 rotationMatrix = Matrix4x4.TRS(transform.position, transform.rotation, transform.lossyScale);
             Gizmos.matrix = rotationMatrix;
-            // If no trigger box exists, boxCollider stays null and this line throws in the editor.
             Gizmos.DrawCube(boxCollider.center, boxCollider.size);
         }
     } // class HidingPlace

@@ -20,14 +20,13 @@ namespace Game.Gameplay
         {
             base.OnTriggerEnter(other);
 
-            // Runs for any collider, so a non-player entering also allows a new enter report.
-            m_IsEnterReported = false;
-
             if (!other.CompareTag("Player"))
             {
                 return;
             }
 
+            // Only the player's entry allows a new enter report.
+            m_IsEnterReported = false;
             IsPlayerInside = true;
 
             // While blocked, the enter report is retried every frame in OnUpdate until the

@@ -236,27 +236,30 @@ namespace Game.Gameplay {
     private IEnumerator TraverseOffMeshLink_Coroutine() {
       var data = NavMeshAgent.currentOffMeshLinkData;
 
+      // An attempt that ends at once waits a frame first, so the handle is cleared after
+      // OnUpdate has stored it and a later update can try again.
       var door = data.offMeshLink.GetComponentInChildren<OpenableInteractiveObject>();
       if (door == null || !door.IsUsableByAI) {
+        yield return null;
         m_OffMeshLinkCoroutine = null;
         yield break;
       }
 
       if (door.IsOpen) {
         yield return TraverseOffMeshLink(data);
+        yield break;
       }
       else {
-        // A closed door that does not finish opening ends the attempt; OnUpdate retries next
-        // frame.
+        // A closed door that does not finish opening ends the attempt; OnUpdate retries.
         var finished = door.Interact(this);
         if (!finished) {
+          yield return null;
           m_OffMeshLinkCoroutine = null;
           yield break;
         }
       }
 
-      // Runs after the door branch, so an open door is traversed twice here while a just-opened
-      // door is traversed once with no wait.
+      // Runs after the door was just opened: it is traversed once with no wait.
       yield return TraverseOffMeshLink(data);
     }
 

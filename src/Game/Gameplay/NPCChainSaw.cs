@@ -3,8 +3,8 @@ using UnityEngine;
 namespace Game.Gameplay
 {
 	/// <summary>
-	/// Replays each finished child effect while running. The effects are active from start and
-	/// turned off, as finished, when StartEffect is called.
+	/// Replays each finished child effect while running. The effects are off from start and
+	/// switched on when StartEffect is called.
 	/// </summary>
 	public class NPCChainSaw : BaseBehaviour
 	{
@@ -18,7 +18,7 @@ namespace Game.Gameplay
 			
 			for (int i = 0; i < m_Effects.SafeLength(); i++)
 			{
-				m_Effects[i].Deactivate();
+				m_Effects[i].Activate();
 			}
 		}
 
@@ -33,7 +33,7 @@ namespace Game.Gameplay
 
 			m_Effects = GetComponentsInChildren<GameplayEffect>();
 			
-			SetEffectActive(true);
+			SetEffectActive(false);
 		}
 
 		protected override void OnUpdate()

@@ -42,6 +42,9 @@ namespace Game.Gameplay
             if (npc == null)
                 return;
 
+            // A drag already running is released first, so its body gets its drag values back.
+            StopDrag();
+
             // Takes the first drag point of the requested type on the closest NPC; none found
             // leaves the drag inactive.
             m_DragPoint = System.Array.Find(npc.DragPoints, obj => obj.Type == dragPointType);

@@ -353,9 +353,10 @@ namespace Game.Gameplay
 
             Camera camera = this.GameplayDirector.Player.Camera;
             Vector3 camPos = camera.transform.position;
-            Vector3 camDir = camera.transform.forward;
+            Vector3 camDir = camera.transform.forward.To2D();
 
-            // Flattened with To2D, so height differences don't change the angle.
+            // Both flattened with To2D, so height differences and the camera's pitch don't change
+            // the angle.
             Vector3 lookAtDirection = this.m_LookAt.position.To2D() - camPos.To2D();
             float dot = Vector3.Dot(camDir.normalized, lookAtDirection.normalized);
             // With m_IsDirectionOnly the view cone is wider: a dot of 0.5 is about 60 degrees and

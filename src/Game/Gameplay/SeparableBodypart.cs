@@ -44,6 +44,9 @@ namespace Game.Gameplay
             base.OnReset();
             Activate(ToHide, true);
             Activate(ToShow, false);
+            // The pose comes back first, so a new joint takes its anchors from the limb in place.
+            transform.localPosition = m_OriginalPosition;
+            transform.localRotation = m_OriginalRotation;
             if(m_CharacterJoint == null)
             {
                 // A broken joint leaves the reference null, so a new one is added and linked to
@@ -54,8 +57,6 @@ namespace Game.Gameplay
 
             // Infinite break force keeps the joint from breaking until the next separation.
             SetJointBreakeForce(float.PositiveInfinity);
-            transform.localPosition = m_OriginalPosition;
-            transform.localRotation = m_OriginalRotation;
         }
 
         private void Activate(GameObject[] array, bool isActive)

@@ -96,6 +96,8 @@ namespace Game.Gameplay
 
             if (soundData == null)
             {
+                // A frame first, so the handle that OnActivate stores is the one cleared.
+                yield return null;
                 ForceStop();
                 yield break;
             }

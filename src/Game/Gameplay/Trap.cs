@@ -129,10 +129,16 @@ namespace Game.Gameplay
         private IEnumerator Despawn_Coroutine()
         {
             // The frame wait lets the animator apply the cleared flag before the clip is rewound
-            // to its start for the next use.
-            m_Animator.SetBool(m_AnimParamID, false);
+            // to its start for the next use. A trap without an animator just waits.
+            if (m_Animator != null)
+            {
+                m_Animator.SetBool(m_AnimParamID, false);
+            }
             yield return null;
-            m_Animator.Play(m_AnimCLipID, -1, 0);
+            if (m_Animator != null)
+            {
+                m_Animator.Play(m_AnimCLipID, -1, 0);
+            }
 
             yield return null;
 

@@ -65,6 +65,8 @@ namespace Game.Gameplay
             // Drops all subscribers so destroyed listeners are not called.
             m_Enter = null;
             m_Leave = null;
+            GameplayDirector = null;
+            m_IsInitialized = false;
         }
 
         void IGameplayObject.Reset()

@@ -48,6 +48,11 @@ namespace Game.Gameplay
             private bool m_IsFinished;
 
             /// <summary>
+            /// Type
+            /// </summary>
+            private ETutorialType m_Type;
+
+            /// <summary>
             /// float.MinValue means no deadline has been set yet; otherwise this holds the level
             /// time at which the hint counts as finished.
             /// </summary>
@@ -57,9 +62,11 @@ namespace Game.Gameplay
             /// <summary>
             /// Constructor
             /// </summary>
-            public TutorialInfo(TutorialData settings)
+            public TutorialInfo(ETutorialType type, TutorialData settings)
             {
-                // Settings may be null if the game settings hold no data for this type.
+                // Settings may be null if the game settings hold no data for this type, so the
+                // type is kept apart from them.
+                m_Type = type;
                 Settings = settings;
             }
 
@@ -68,8 +75,7 @@ namespace Game.Gameplay
             /// </summary>
             public ETutorialType Type
             {
-                // The type comes from the settings, so it needs non-null Settings.
-                get { return Settings.Type; }
+                get { return m_Type; }
             }
 
             /// <summary>
@@ -91,9 +97,9 @@ namespace Game.Gameplay
             /// </summary>
             public void SetExpiration()
             {
-                // A duration of zero or less means the hint never expires and only the player's
-                // action finishes it.
-                if (Settings.DisplayDuration <= 0f)
+                // A duration of zero or less, or no data, means the hint never expires and only
+                // the player's action finishes it.
+                if (Settings == null || Settings.DisplayDuration <= 0f)
                 {
                     return;
                 }
@@ -118,7 +124,7 @@ namespace Game.Gameplay
             {
                 // Expiry only applies to timed hints. With Expiration 17, a read at level time 16
                 // returns the stored flag, while a read at 17 or later sets it to true for good.
-                if (Settings.DisplayDuration > 0f)
+                if (Settings != null && Settings.DisplayDuration > 0f)
                 {
                     // A timed hint that has never been shown has no deadline, so it cannot expire
                     // yet.
@@ -326,10 +332,11 @@ namespace Game.Gameplay
             }
 
             // Wait some time
-            m_StartDelay -= Time.deltaTime;
-            // The delay is counted down in running game time. With the default of 2, hints start
-            // about two seconds in, after which SetNextTutorial runs every update.
-            if (m_StartDelay > 0f)
+            m_StartTime -= Time.deltaTime;
+            // The delay is counted down in running game time from each gameplay start. With the
+            // default of 2, hints start about two seconds in, after which SetNextTutorial runs
+            // every update.
+            if (m_StartTime > 0f)
             {
                 return;
             }
@@ -355,7 +362,7 @@ namespace Game.Gameplay
                 TutorialData data = SettingsManager.Instance.GameSettings.GetTutorialData(type);
                 // Every type gets an entry even if GetTutorialData returns no data, so lookups by
                 // type find each one.
-                m_Tutorials.Add(new TutorialManager.TutorialInfo(data));
+                m_Tutorials.Add(new TutorialManager.TutorialInfo(type, data));
             }
         }
 

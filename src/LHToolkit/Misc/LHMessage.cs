@@ -1,6 +1,6 @@
 /*
- * Draws a fixed controls hint in a bottom strip 40 pixels high, sized from the screen when the
- * component is created.
+ * Draws a fixed controls hint in a bottom strip 40 pixels high, sized from the screen each time it
+ * is drawn.
  */
 using UnityEngine;
 
@@ -9,12 +9,13 @@ namespace LHToolkit.Misc
 	public class LHMessage : MonoBehaviour
 	{
 		public GUISkin guiSkin;
-		private Rect labelRect = new Rect(0, Screen.height - 40, Screen.width, 40);
+		private Rect labelRect;
 
 		// GUI
 		public void OnGUI()
 		{
 			GUI.skin = guiSkin;
+			labelRect = new Rect(0, Screen.height - 40, Screen.width, 40);
 
 			GUI.Label(labelRect, "Press A/D to move left/right. Click the Left Mouse Button to interact with objects");
 		}

@@ -15,9 +15,9 @@ namespace LHToolkit.Misc
 		// Start
 		public void Start()
 		{
-			// Set the type of input control
-			controlsType = "android";
-			print("android");
+			// Set the type of input control: touch on a mobile device, the keyboard elsewhere
+			controlsType = Application.isMobilePlatform ? "android" : "standalone";
+			print(controlsType);
 		}
 		
 		// FixedUpdate is called once every FixedUpdate
