@@ -13,7 +13,7 @@ public class AIState_Taunt : HDK_AIZombieState
 {
     [SerializeField]
     private float m_TauntTime = 1.0f;
-    private float m_TauntEndTime;
+    private float m_TauntTimeLeft;
     
     private Player m_PlayerTarget;
 
@@ -31,9 +31,8 @@ public class AIState_Taunt : HDK_AIZombieState
             return;
         }
         
-        // The end time is kept as remaining seconds and counted down in OnUpdate; for example, 1.0
-        // reaches zero after about one second of frames.
-        m_TauntEndTime = m_TauntTime;
+        // Counted down in OnUpdate; for example, 1.0 reaches zero after about one second of frames.
+        m_TauntTimeLeft = m_TauntTime;
 
         m_PlayerTarget = _stateMachine.Owner.GameplayDirector.Player;
 
@@ -59,8 +58,8 @@ public class AIState_Taunt : HDK_AIZombieState
 
     public override AIStateType OnUpdate()
     {
-        m_TauntEndTime -= Time.deltaTime;
-        if (m_TauntEndTime > 0)
+        m_TauntTimeLeft -= Time.deltaTime;
+        if (m_TauntTimeLeft > 0)
         {
             return AIStateType.Taunt;
         }
@@ -100,7 +99,7 @@ public class AIState_Taunt : HDK_AIZombieState
             return AIStateType.Alerted;
         }
 
-        if (Time.timeSinceLevelLoad > m_TauntEndTime)
+        if (Time.timeSinceLevelLoad > m_TauntTimeLeft)
         {
             _zombieStateMachine.navAgent.SetDestination(_zombieStateMachine.GetWaypointPosition(false));
             _zombieStateMachine.navAgent.isStopped = false;

@@ -34,8 +34,7 @@ public static class CollectionExtensions
         if (list.SafeCount() == 0)
             return -1;
 
-        var randomIndex = Random.Range(0, list.Count);
-        return randomIndex;
+        return Random.Range(0, list.Count);
     }
 
     public static int GetLastItemIndex<T>(this List<T> list)

@@ -189,9 +189,9 @@ public class HDK_AIButcherState_Pursuit : HDK_AIZombieState
                 _zombieStateMachine.VisualThreat.type == AITargetType.Visual_Player &&
                 _zombieStateMachine.isTargetReached) // Adjust rotation towards target if target is visual...
             {
-                Vector3 targetDelta             = _zombieStateMachine.targetPosition;
-                targetDelta.y                   = _zombieStateMachine.transform.position.y;
-                Quaternion targetRotation       = Quaternion.LookRotation(targetDelta - _zombieStateMachine.transform.position);
+                Vector3 targetPosition          = _zombieStateMachine.targetPosition;
+                targetPosition.y                = _zombieStateMachine.transform.position.y;
+                Quaternion targetRotation       = Quaternion.LookRotation(targetPosition - _zombieStateMachine.transform.position);
                 _zombieStateMachine.transform.rotation = targetRotation;
 
             }
@@ -216,9 +216,9 @@ public class HDK_AIButcherState_Pursuit : HDK_AIZombieState
             {
                 // Farther threats repath less often. At distance 20 the interval is 20 × 0.035 =
                 // 0.7 s; at distance 1 it is 0.035 s, raised to the 0.05 s minimum.
-                float repathNormalizedTimer = Mathf.Clamp(_zombieStateMachine.VisualThreat.distance * _repathDistanceMultiplier, _repathVisualMinDuration, _repathVisualMaxDuration);
+                float repathInterval = Mathf.Clamp(_zombieStateMachine.VisualThreat.distance * _repathDistanceMultiplier, _repathVisualMinDuration, _repathVisualMaxDuration);
 
-                if (repathNormalizedTimer < _repathTimer)
+                if (repathInterval < _repathTimer)
                 {
                     _zombieStateMachine.SetDestination(_zombieStateMachine.VisualThreat.position);
                     _repathTimer = 0.0f;
@@ -276,9 +276,9 @@ public class HDK_AIButcherState_Pursuit : HDK_AIZombieState
                 // Only repath if collider changed position.
                 if (_zombieStateMachine.targetPosition != _zombieStateMachine.AudioThreat.position)
                 {
-                    float repathNormalizedTimer = Mathf.Clamp(
+                    float repathInterval = Mathf.Clamp(
                         _zombieStateMachine.AudioThreat.distance * _repathDistanceMultiplier, _repathAudioMinDuration, _repathAudioMaxDuration);
-                    if (repathNormalizedTimer < _repathTimer)
+                    if (repathInterval < _repathTimer)
                     {
                         _zombieStateMachine.SetDestination(_zombieStateMachine.AudioThreat.position);
                         _repathTimer = 0.0f;

@@ -130,10 +130,10 @@ public class HDK_AIZombieState_TargetLost : HDK_AIZombieState
 
             if (!_zombieStateMachine.useRootRotation)
             {
-                Vector3 steeringTarget = this._zombieStateMachine.navAgent.desiredVelocity;
-                if (steeringTarget != Vector3.zero)
+                Vector3 velocity = this._zombieStateMachine.navAgent.desiredVelocity;
+                if (velocity != Vector3.zero)
                 {
-                    Quaternion rot = Quaternion.LookRotation(steeringTarget);
+                    Quaternion rot = Quaternion.LookRotation(velocity);
                     this._zombieStateMachine.transform.rotation = Quaternion.Slerp(_zombieStateMachine.transform.rotation, rot, Time.deltaTime * 1f);
                 }
             }

@@ -11,17 +11,17 @@ public class HDK_ExamineRotation : MonoBehaviour {
 	public float speedy;
 	public float speedx;
 
-	float rootx;
-	float rooty;
+	float yaw;
+	float pitch;
 
 	void Update ()
 	{
-		rooty += Input.GetAxis ("Mouse Y")*speedy;
-		rootx += Input.GetAxis("Mouse X")*speedx;
+		pitch += Input.GetAxis ("Mouse Y")*speedy;
+		yaw += Input.GetAxis("Mouse X")*speedx;
 
 		// Only the pitch is clamped; the yaw total grows without limit.
-		rooty = Mathf.Clamp (rooty, -360 , 360);
+		pitch = Mathf.Clamp (pitch, -360 , 360);
 
-		target.eulerAngles = new Vector3(rooty, -rootx, 0);
+		target.eulerAngles = new Vector3(pitch, -yaw, 0);
 	}
 }

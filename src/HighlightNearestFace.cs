@@ -120,11 +120,11 @@ public class HighlightNearestFace : MonoBehaviour
 		}
 
 		// Averages only distinct indices, so a corner that two triangles share is counted once.
-		float ind = (float)face.distinctIndices.Length;
+		float count = face.distinctIndices.Length;
 
-		v.x /= ind;
-		v.y /= ind;
-		v.z /= ind;
+		v.x /= count;
+		v.y /= count;
+		v.z /= count;
 
 		return v;
 	}

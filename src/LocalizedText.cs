@@ -5,7 +5,7 @@ using UnityEngine.UI;
 
 /*!
  Feeds a localized value to its Text component. Its value is either taken from the localization sheat based on its value's TextID,
- or, if the value is empty (i.e. textID < 1), get value from the Text component's value.
+ or, if the value is empty (i.e. textID is 0), get value from the Text component's value.
  */
 public class LocalizedText : Text
 {

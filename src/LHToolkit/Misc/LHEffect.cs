@@ -28,10 +28,10 @@ namespace LHToolkit.Misc
 
 				if(fx.createAt)
 				{
-					fxTransform = Instantiate(fx.effect, fx.createAt.position, fx.createAt.rotation) as Transform;
+					fxTransform = Instantiate(fx.effect, fx.createAt.position, fx.createAt.rotation);
 				} else {
 					// Relies on Camera.main, which needs a camera tagged MainCamera.
-					fxTransform = Instantiate(fx.effect, Camera.main.transform.position, Camera.main.transform.rotation) as Transform;
+					fxTransform = Instantiate(fx.effect, Camera.main.transform.position, Camera.main.transform.rotation);
 				}
 
 				// A removeAfter of zero or below keeps that spawned effect indefinitely.
