@@ -66,7 +66,7 @@ namespace Tests
         {
             Assert.DoesNotContain("ButtonRate", Play.Start().Do("show"));
             Assert.Equal(UserSettings.ERateUsState.Set, UserSettings.GetRateUsState());
-            for (int attempt = 0; attempt < 10; attempt++) UserSettings.SetAttempts(1);
+            for (int attempt = 0; attempt < 10; attempt++) UserSettings.AddAttempts(1);
 
             string shown = Play.Start(keepSettings: true).Do("show");
             Assert.Contains("Button ButtonLater", shown);
@@ -74,7 +74,7 @@ namespace Tests
             Assert.Equal(UserSettings.ERateUsState.Postponed, UserSettings.GetRateUsState());
             Assert.DoesNotContain("ButtonRate", Play.Start(keepSettings: true).Do("show"));
 
-            for (int attempt = 0; attempt < 15; attempt++) UserSettings.SetAttempts(1);
+            for (int attempt = 0; attempt < 15; attempt++) UserSettings.AddAttempts(1);
             var output = new StringWriter();
             shown = Play.Start(keepSettings: true, output: output).Do("show");
             Assert.DoesNotContain("ButtonLater", shown);

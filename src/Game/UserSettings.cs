@@ -156,7 +156,7 @@ namespace Game
         /// <summary>
         /// Adds to the running attempt count over all games (read by the rate-us check).
         /// </summary>
-        public static void SetAttempts( int attempts )
+        public static void AddAttempts( int attempts )
         {
             PlayerPrefs.SetInt( KEY_ATTEMPTS, GetAttempts() + attempts );
         }

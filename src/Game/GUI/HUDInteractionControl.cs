@@ -19,7 +19,7 @@ namespace Game.GUI
         private Image m_ImageUse;
         private Image m_ImagePlace;
 
-        private float m_Duration;
+        private float m_TextFadeOutTime;
 
         private float m_ButtonReactivationTime;
         /// <summary>
@@ -236,27 +236,27 @@ namespace Game.GUI
         private void TextReset()
         {
             m_TextHint.CrossFadeAlpha(0f, 0f, false);
-            m_Duration = 0f;
+            m_TextFadeOutTime = 0f;
         }
 
         /// <summary>
-        /// m_Duration is an absolute level time. For example, a hint shown at 10s with
+        /// m_TextFadeOutTime is an absolute level time. For example, a hint shown at 10s with
         /// m_TextDuration 3 starts fading at 13s over m_TextFadeDuration.
         /// </summary>
         private void UpdateText()
         {
-            if (m_Duration == 0f)
+            if (m_TextFadeOutTime == 0f)
             {
                 return;
             }
 
-            if (Time.timeSinceLevelLoad < m_Duration)
+            if (Time.timeSinceLevelLoad < m_TextFadeOutTime)
             {
                 return;
             }
 
             m_TextHint.CrossFadeAlpha(0f, m_TextFadeDuration, false);
-            m_Duration = 0f;
+            m_TextFadeOutTime = 0f;
         }
 
         private void ShowImage(bool isUse)
@@ -306,7 +306,7 @@ namespace Game.GUI
                 m_TextHint.text = hint;
                 m_TextHint.CrossFadeAlpha(1f, m_TextFadeDuration, false);
 
-                m_Duration = Time.timeSinceLevelLoad + m_TextDuration;
+                m_TextFadeOutTime = Time.timeSinceLevelLoad + m_TextDuration;
             }
         }
 

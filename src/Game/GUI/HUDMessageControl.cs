@@ -14,7 +14,7 @@ namespace Game.GUI
         private float m_TextFadeTime = 0.5f;
 
         private Text  m_Text;
-        private float m_DisplayTime;
+        private float m_DisplayEndTime;
         private float m_FadeOutTime;
         private bool  m_isFadingOut;
 
@@ -33,10 +33,10 @@ namespace Game.GUI
 
             gameObject.SetActive(true);
 
-            m_DisplayTime = message.DisplayTime + Time.timeSinceLevelLoad;
+            m_DisplayEndTime = message.DisplayTime + Time.timeSinceLevelLoad;
             // The fade-out starts m_TextFadeTime before the end. For example, a display time of 5 at time
             // 10 gives an end of 15 and a fade start of 14.5.
-            m_FadeOutTime = m_DisplayTime - m_TextFadeTime;
+            m_FadeOutTime = m_DisplayEndTime - m_TextFadeTime;
 
             m_Text.text = LocalizationManager.Instance.GetText(message.TextID);
             m_Text.CrossFadeAlpha(1f, m_TextFadeTime, false);
@@ -58,8 +58,8 @@ namespace Game.GUI
 
             gameObject.SetActive(true);
 
-            m_DisplayTime = duration + Time.timeSinceLevelLoad;
-            m_FadeOutTime = m_DisplayTime - m_TextFadeTime;
+            m_DisplayEndTime = duration + Time.timeSinceLevelLoad;
+            m_FadeOutTime = m_DisplayEndTime - m_TextFadeTime;
 
             m_Text.text = message;
             m_Text.CrossFadeAlpha(1f, m_TextFadeTime, false);
@@ -78,9 +78,9 @@ namespace Game.GUI
         {
             base.OnUpdate();
 
-            // The display time stays at or below 0 until the first message, so the control does
+            // The display end time stays at or below 0 until the first message, so the control does
             // nothing before that.
-            if (m_DisplayTime <= 0f)
+            if (m_DisplayEndTime <= 0f)
             {
                 return;
             }
@@ -91,7 +91,7 @@ namespace Game.GUI
                 m_isFadingOut = true;
             }
 
-            if (m_DisplayTime > Time.timeSinceLevelLoad)
+            if (m_DisplayEndTime > Time.timeSinceLevelLoad)
             {
                 return;
             }

@@ -73,7 +73,7 @@ namespace Game.GUI
             Messages.Subscribe(MessageID.Weapon.Disarmed,            this, OnWeaponDisarmed);
             Messages.Subscribe(MessageID.Trap.Triggered,             this, OnTrapTriggered);
             Messages.Subscribe(MessageID.Hint.ZoneEnter,             this, OnHintZoneEnter);
-            Messages.Subscribe(MessageID.Hint.ZoneExit,              this, OnHitZoneExit);
+            Messages.Subscribe(MessageID.Hint.ZoneExit,              this, OnHintZoneExit);
         }
 
         /// <summary>
@@ -102,7 +102,7 @@ namespace Game.GUI
             Messages.Unsubscribe(MessageID.Weapon.Disarmed,             this, OnWeaponDisarmed);
             Messages.Unsubscribe(MessageID.Trap.Triggered,              this, OnTrapTriggered);
             Messages.Unsubscribe(MessageID.Hint.ZoneEnter,              this, OnHintZoneEnter);
-            Messages.Unsubscribe(MessageID.Hint.ZoneExit,               this, OnHitZoneExit);
+            Messages.Unsubscribe(MessageID.Hint.ZoneExit,               this, OnHintZoneExit);
         }
 
         void Update ()
@@ -328,7 +328,7 @@ namespace Game.GUI
             m_HintRequest = hintZone.HintType;
         }
 
-        private void OnHitZoneExit (object sender, object data)
+        private void OnHintZoneExit (object sender, object data)
         {
             m_HintRequest = EHintZone.None;
         }

@@ -201,14 +201,14 @@ namespace Game.GUI
 
         private void SetSliderSensitivityBoostAfter()
         {
-            Vector2 sensitivityBoost = UserSettings.GetSensitivityBoostAfter();
+            Vector2 sensitivityBoostAfter = UserSettings.GetSensitivityBoostAfter();
 
             SensitivityAssistantSettings settings = m_PlayerSettings.GamepadSettings.HorizontalLookAssistant;
 
             m_SensitivityBoostAfter.minValue = settings.SpeedBoostAfterRange.Min;
             m_SensitivityBoostAfter.maxValue = settings.SpeedBoostAfterRange.Max;
 
-            m_SensitivityBoostAfter.value = sensitivityBoost.x;
+            m_SensitivityBoostAfter.value = sensitivityBoostAfter.x;
         }
 
         private void SetSliderMusicVolume()

@@ -158,12 +158,9 @@ namespace Game.Gameplay {
             m_RigidBody.isKinematic = isKinematic;
         }
 
-        protected void SetIsColiderEnabled(bool isEnabled) {
-            bool isTrigger = true;
+        protected void SetIsColliderTrigger(bool isTrigger) {
             if (m_Collider == null) { return; }
-            // A true argument makes the collider a trigger and false makes it solid, whatever the
-            // name says.
-            m_Collider.isTrigger = isEnabled == isTrigger;
+            m_Collider.isTrigger = isTrigger;
         }
 
         private void EnableShining(bool enable, bool force = false) {

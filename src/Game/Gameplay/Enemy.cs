@@ -166,23 +166,23 @@ namespace Game.Gameplay {
     }
 
     private void OnNoiseAppeared(object sender, object data) {
-      var agent = sender as IAttractivePoint;
+      var attractivePoint = sender as IAttractivePoint;
 
       // The sender is cast to IAttractivePoint with no check, so only points of that type may send
       // this message.
-      var collider = agent.Transform.GetComponent<Collider>();
+      var collider = attractivePoint.Transform.GetComponent<Collider>();
 
-      var noiseAgent = agent.Transform.position;
+      var noisePosition = attractivePoint.Transform.position;
 
       NavMeshHit hit;
       // The noise is snapped to the NavMesh within 2 units so the threat position can be reached;
       // otherwise the raw position is used.
-      if (NavMesh.SamplePosition(noiseAgent, out hit, 2.0f, NavMeshAgent.areaMask)) {
-        noiseAgent = hit.position;
+      if (NavMesh.SamplePosition(noisePosition, out hit, 2.0f, NavMeshAgent.areaMask)) {
+        noisePosition = hit.position;
       }
 
-      float distance = Vector3.Distance(Position, noiseAgent);
-      m_AIStateMachine.AudioThreat.Set(AITargetType.Audio, collider, noiseAgent, distance);
+      float distance = Vector3.Distance(Position, noisePosition);
+      m_AIStateMachine.AudioThreat.Set(AITargetType.Audio, collider, noisePosition, distance);
     }
 
     private IEnumerator TraverseOffMeshLink_Coroutine() {
@@ -229,8 +229,8 @@ namespace Game.Gameplay {
       }
 
       Gizmos.color = Color.red;
-      var line = NavMeshAgent.transform;
-      Gizmos.DrawLine(line.position + Vector3.up, line.position + (line.forward * 2.0f));
+      var agentTransform = NavMeshAgent.transform;
+      Gizmos.DrawLine(agentTransform.position + Vector3.up, agentTransform.position + (agentTransform.forward * 2.0f));
     }
   }
 }

@@ -380,7 +380,7 @@ namespace Game.Gameplay
 
         private void StoreAttempt()
         {
-            UserSettings.SetAttempts(1);
+            UserSettings.AddAttempts(1);
         }
 
         private void ResetGameplay()

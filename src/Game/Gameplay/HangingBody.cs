@@ -8,7 +8,7 @@ namespace Game.Gameplay {
 	public class HangingBody : BaseBehaviour, IGameplayObject {
         private GameplayDirector m_GameplayDirector;
         private Animator m_Animator;
-        private int m_Param;
+        private int m_State;
 
         private bool m_IsInitialized;
         bool IGameplayObject.IsInitialized { get { return m_IsInitialized; } }
@@ -25,25 +25,25 @@ namespace Game.Gameplay {
 
         public void Idle() {
             SetState(1);
-            m_Param = 1;
+            m_State = 1;
         }
 
         public void Stop() {
             SetState(0);
-            m_Param = 0;
+            m_State = 0;
         }
 
         private void OnTriggerEnter(Collider other) {
             if (!other.CompareTag("Player")) { return; }
             // The player-triggered state is not stored, so LateUpdate sets the state back to
-            // m_Param in the same frame.
+            // m_State in the same frame.
             SetState(2);
         }
 
         private void LateUpdate() {
             // The stored state is written again every frame, so only Idle and Stop change the
             // state for long.
-            SetState(m_Param);
+            SetState(m_State);
         }
 
         private void SetState(int state) {

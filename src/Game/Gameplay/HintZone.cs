@@ -36,7 +36,7 @@ namespace Game.Gameplay
                 return;
             }
 
-            ReportHitZoneEnter();
+            ReportHintZoneEnter();
         }
 
         protected override void OnTriggerExit(Collider other)
@@ -78,7 +78,7 @@ namespace Game.Gameplay
                 return;
             }
 
-            ReportHitZoneEnter();
+            ReportHintZoneEnter();
         }
 
         private bool IsBLockedByInteraction()
@@ -93,7 +93,7 @@ namespace Game.Gameplay
             return isBlocked;
         }
 
-        private void ReportHitZoneEnter()
+        private void ReportHintZoneEnter()
         {
             Messages.Send(MessageID.Hint.ZoneEnter, this, null);
 

@@ -71,7 +71,7 @@ namespace Game.Gameplay
         private int m_MaxActivations;
         private int m_CurrentActivations;
 
-        private float m_EndTime;
+        private float m_TimeLeft;
         private Trigger[] m_Triggers;
 
         //--------------------------------------------------------------
@@ -143,9 +143,9 @@ namespace Game.Gameplay
         //--------------------------------------------------------------
         public bool IsExpired
         {
-            // m_EndTime counts down from m_Duration, so this is true once the time has run out or
+            // m_TimeLeft counts down from m_Duration, so this is true once the time has run out or
             // after Deactivate.
-            get { return m_Duration > 0 && m_EndTime <= 0; }
+            get { return m_Duration > 0 && m_TimeLeft <= 0; }
         }
 
         //--------------------------------------------------------------
@@ -207,8 +207,8 @@ namespace Game.Gameplay
             }
 
             m_CurrentActivations++;
-            // Holds the seconds left, which OnUpdate counts down, not a time stamp.
-            m_EndTime = m_Duration;
+            // Counted down by OnUpdate.
+            m_TimeLeft = m_Duration;
             this.OnActivate(collider);
 
             AudioSource source = this.GameplayDirector.AudioManager.Scary;
@@ -240,7 +240,7 @@ namespace Game.Gameplay
         //--------------------------------------------------------------
         public void Deactivate()
         {
-            m_EndTime = 0;
+            m_TimeLeft = 0;
             this.OnDeactivate();
         }
 
@@ -298,12 +298,12 @@ namespace Game.Gameplay
         {
             base.OnUpdate();
 
-            if (m_EndTime <= 0)
+            if (m_TimeLeft <= 0)
             {
                 return;
             }
 
-            m_EndTime -= Time.deltaTime;
+            m_TimeLeft -= Time.deltaTime;
         }
 
         //--------------------------------------------------------------
@@ -362,11 +362,11 @@ namespace Game.Gameplay
             // With m_IsDirectionOnly the view cone is wider: a dot of 0.5 is about 60 degrees and
             // 0.7 is about 45.
             float threshold = m_IsDirectionOnly ? 0.5f : 0.7f;
-            bool isLooking = dot < threshold;
+            bool isLookingAway = dot < threshold;
 
             // Ready only when the camera faces the point, so the scare happens where the player is
             // looking.
-            return !isLooking;
+            return !isLookingAway;
         }
 
         //--------------------------------------------------------------

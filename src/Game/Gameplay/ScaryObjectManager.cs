@@ -188,9 +188,9 @@ namespace Game.Gameplay
             Vector3 enemyPosition = enemy.Position;
             Vector3 playerPosition = this.GameplayDirector.SpawnManager.Player.Position;
 
-            float a = Mathf.Abs((enemyPosition - playerPosition).y);
+            float heightDifference = Mathf.Abs((enemyPosition - playerPosition).y);
             // A height gap under 1.6 counts as the same floor.
-            if (condition.IsDifferentFloor && a < 1.6f)
+            if (condition.IsDifferentFloor && heightDifference < 1.6f)
             {
                 return false;
             }

@@ -14,8 +14,8 @@ namespace Game.Gameplay
 
         public void Separate()
         {
-            Activate(ToHide, false);
-            Activate(ToShow, true);
+            SetObjectsActive(ToHide, false);
+            SetObjectsActive(ToShow, true);
             // A break force of 1 lets almost any load break the joint, which removes the
             // component.
             SetJointBreakeForce(1f);
@@ -42,8 +42,8 @@ namespace Game.Gameplay
         protected override void OnReset()
         {
             base.OnReset();
-            Activate(ToHide, true);
-            Activate(ToShow, false);
+            SetObjectsActive(ToHide, true);
+            SetObjectsActive(ToShow, false);
             // The pose comes back first, so a new joint takes its anchors from the limb in place.
             transform.localPosition = m_OriginalPosition;
             transform.localRotation = m_OriginalRotation;
@@ -59,12 +59,12 @@ namespace Game.Gameplay
             SetJointBreakeForce(float.PositiveInfinity);
         }
 
-        private void Activate(GameObject[] array, bool isActive)
+        private void SetObjectsActive(GameObject[] objects, bool isActive)
         {
-            for (int i = 0; i < array.SafeLength(); i++)
+            for (int i = 0; i < objects.SafeLength(); i++)
             {
                 // Elements are not null-checked; an empty slot throws.
-                array[i].SetActive(isActive);
+                objects[i].SetActive(isActive);
             }
         }
 

@@ -130,18 +130,18 @@ namespace Game.Gameplay
                 return;
             }
 
-			var isSpecialItem = false;
+			var isCommonSpawnPoint = false;
 			m_AvailableItemSpawnPoints.Clear();
 
 			if (!item.ItemID.IsNullOrEmpty()) {
 				GetReservedItemSpawnPoints( item, m_AvailableItemSpawnPoints );
 			}
 
-			// Named isSpecialItem, but it is set on the common-point fallback, and common points
-			// are what get consumed.
+			// Without a reserved point the common points are used, and a common point is what gets
+			// consumed.
 			if( m_AvailableItemSpawnPoints.Count == 0 ) {
 				m_AvailableItemSpawnPoints.AddRange( m_CommonItemSpawnPoints );
-				isSpecialItem = true;
+				isCommonSpawnPoint = true;
 			}
 
 			// With no free point the item is not spawned and nothing is reported.
@@ -152,7 +152,7 @@ namespace Game.Gameplay
 			var randomIndex = UnityEngine.Random.Range( 0, m_AvailableItemSpawnPoints.Count );
 			var spawnPoint = m_AvailableItemSpawnPoints[ randomIndex ];
 
-			if ( isSpecialItem ) {
+			if ( isCommonSpawnPoint ) {
 				m_CommonItemSpawnPoints.Remove( spawnPoint );
 			} else {
 				m_ReservedItemSpawnPoints.Remove( spawnPoint );
@@ -258,28 +258,27 @@ namespace Game.Gameplay
         }
 
         /// <summary>
-        /// Named nearest, but holds the largest distance; on ties the later point wins, and an
-        /// empty list returns null.
+        /// On ties the later point wins, and an empty list returns null.
         /// </summary>
         private EnemySpawnPoint GetFarestSpawnPointFromPlayer()
         {
-            var nearestDistance = float.MinValue;
-            EnemySpawnPoint nearestPoint = null;
+            var farthestDistance = float.MinValue;
+            EnemySpawnPoint farthestPoint = null;
 
             foreach (var spawnpoint in m_EnemySpawnPoints)
             {
                 var distance = Vector3.Distance(spawnpoint.Position, Player.Position);
-                if (distance < nearestDistance) {
+                if (distance < farthestDistance) {
                     continue;
                 }
 
-                nearestDistance = distance;
-                nearestPoint = spawnpoint;
+                farthestDistance = distance;
+                farthestPoint = spawnpoint;
                     
             }
        
 
-            return nearestPoint;
+            return farthestPoint;
         }
 
         private void InitializeNPCs()

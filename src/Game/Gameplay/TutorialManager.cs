@@ -178,9 +178,9 @@ namespace Game.Gameplay
         private TutorialInfo m_Current = null;
 
         /// <summary>
-        /// Start time
+        /// Start delay left
         /// </summary>
-        private float m_StartTime = 0.0f;
+        private float m_StartDelayLeft = 0.0f;
 
         /// <summary>
         /// Movement time
@@ -270,7 +270,7 @@ namespace Game.Gameplay
             base.OnInitialize(director);
 
             // Setup tutorial start delay
-            m_StartTime = m_StartDelay;
+            m_StartDelayLeft = m_StartDelay;
 
             // Load is finished
             m_IsTutorialFinished = UserSettings.GetIsTutorialFinished();
@@ -306,8 +306,8 @@ namespace Game.Gameplay
             // Runs after initialize, once gameplay begins.
             base.OnStartGameplay();
 
-            // Reset start time
-            m_StartTime = m_StartDelay;
+            // Reset start delay
+            m_StartDelayLeft = m_StartDelay;
         }
 
         /// <summary>
@@ -332,11 +332,11 @@ namespace Game.Gameplay
             }
 
             // Wait some time
-            m_StartTime -= Time.deltaTime;
+            m_StartDelayLeft -= Time.deltaTime;
             // The delay is counted down in running game time from each gameplay start. With the
             // default of 2, hints start about two seconds in, after which SetNextTutorial runs
             // every update.
-            if (m_StartTime > 0f)
+            if (m_StartDelayLeft > 0f)
             {
                 return;
             }
