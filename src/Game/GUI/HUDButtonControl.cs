@@ -27,7 +27,7 @@ namespace Game.GUI {
 
 		protected override void OnShow() {
 			base.OnShow();
-			// forces hint to display only for virtual gamepad
+			// on gamepad the on-screen button is hidden
 			if (ControllerType == EControllerType.Gamepad) {
 				SetButtonActive(false);
 			}

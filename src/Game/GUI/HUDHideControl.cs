@@ -63,10 +63,9 @@ namespace Game.GUI {
 		}
 
 		private void SwapImageContent(bool isHiden) {
-			bool show = true;
 			if (ControllerType != EControllerType.Gamepad) {
 				m_ImageHide.gameObject.SetActive(isHiden == false);
-				m_ImageUnhide.gameObject.SetActive(isHiden == show);
+				m_ImageUnhide.gameObject.SetActive(isHiden);
 			} else {
 				ShowHint(isHiden == false);
 			}

@@ -109,8 +109,6 @@ namespace Game.GUI
         /// </summary>
         protected override void OnShow()
         {
-            const bool usePickupImage = true;
-
             base.OnShow();
 
             if (m_Interaction == null)
@@ -122,7 +120,7 @@ namespace Game.GUI
             {
                 bool showUseIcon = GetShowUseIcon();
 
-                m_ImageUse.gameObject.SetActive(showUseIcon == usePickupImage);
+                m_ImageUse.gameObject.SetActive(showUseIcon);
                 m_ImagePlace.gameObject.SetActive(!showUseIcon);
             }
             else if (IsInteractionControlVisible())
@@ -261,9 +259,7 @@ namespace Game.GUI
 
         private void ShowImage(bool isUse)
         {
-            const bool usePickupImage = true;
-
-            m_ImageUse.gameObject.SetActive(isUse == usePickupImage);
+            m_ImageUse.gameObject.SetActive(isUse);
             m_ImagePlace.gameObject.SetActive(!isUse);
         }
 
@@ -327,8 +323,7 @@ namespace Game.GUI
             }
 
             var canInteract  = m_Interaction.CanInteract(m_Player);
-            var isInRange    = canInteract || !m_Interaction.ActivationHint.IsNullOrEmpty();
-            return isInRange;
+            return canInteract || !m_Interaction.ActivationHint.IsNullOrEmpty();
         }
     }
 }

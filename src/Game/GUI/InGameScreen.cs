@@ -254,8 +254,7 @@ namespace Game.GUI
         /// </summary>
         private void OnItemTaken (object sender, object data)
         {
-            IStorableItem storableItem = data as IStorableItem;
-            if (storableItem != null)
+            if (data is IStorableItem)
             {
                 return;
             }
@@ -364,8 +363,6 @@ namespace Game.GUI
         /// </summary>
         private void UpdateCrouchState ()
         {
-            const bool crouchingAvailable = true;
-
             if (Frontend.GameplayDirector == null)
             {
                 return;
@@ -392,7 +389,7 @@ namespace Game.GUI
                 return;
             }
 
-            bool isVisible = (player.IsCrouching == false || (player.IsCrouching == true && player.CanStand == crouchingAvailable));
+            bool isVisible = (player.IsCrouching == false || (player.IsCrouching == true && player.CanStand));
 
             if (Input.GetButtonDown("Crouch") && Time.timeScale > 0f)
             {

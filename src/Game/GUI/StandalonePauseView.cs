@@ -263,11 +263,9 @@ namespace Game.GUI
 
         private static bool IsSliderReady(Slider slider)
         {
-            const bool READY = true;
-
             // Uses activeSelf, the object's own flag, so a slider under an inactive parent still
             // counts as ready.
-            return slider != null && slider.gameObject.activeSelf == READY;
+            return slider != null && slider.gameObject.activeSelf;
         }
     }
 }

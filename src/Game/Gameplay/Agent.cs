@@ -226,9 +226,7 @@ namespace Game.Gameplay
 
 		private bool GetIsSpawnedAndReadey()
 		{
-			var readyCheck = true;
-			// Comparing IsSpawned with readyCheck is the same as testing IsSpawned directly.
-			return GameplayDirector != null && GameplayDirector.IsGameRunning && IsSpawned == readyCheck;
+			return GameplayDirector != null && GameplayDirector.IsGameRunning && IsSpawned;
 		}
 
 		private void PlayDeathSound()

@@ -78,7 +78,7 @@ namespace Game.Gameplay {
         return;
       }
 
-      var result = NavMeshAgent.Warp(hitInfo.position);
+      NavMeshAgent.Warp(hitInfo.position);
       // The transform is set as well so the position takes effect even if the agent does not move
       // the transform itself.
       NavMeshAgent.transform.position = hitInfo.position;

@@ -401,7 +401,7 @@ namespace Game.Gameplay
             InputController.EnableLookControl(false);
             InputController.EnableMovementControl(false, false);
 
-            var view = Scene.Frontend.Show<GUI.RespawnView>() as GUI.RespawnView;
+            var view = Scene.Frontend.Show<GUI.RespawnView>();
 
             yield return new WaitForSeconds(2);
 

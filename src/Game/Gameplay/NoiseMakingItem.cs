@@ -163,7 +163,7 @@ namespace Game.Gameplay
         //-------------------------------------------------------
         protected void ReportNoise()
         {
-            Messages.Send(MessageID.Noise.Appeared, (IAttractivePoint)this);
+            Messages.Send(MessageID.Noise.Appeared, this);
         }
     }
 }

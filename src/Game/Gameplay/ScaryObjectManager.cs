@@ -88,10 +88,8 @@ namespace Game.Gameplay
 
             // One cooldown entry for every enum value; new types are picked up without code
             // changes.
-            foreach (int val in Enum.GetValues(typeof(ScaryObject.EActivationType)))
+            foreach (ScaryObject.EActivationType type in Enum.GetValues(typeof(ScaryObject.EActivationType)))
             {
-                ScaryObject.EActivationType type = (ScaryObject.EActivationType)val;
-
                 Data data = new Data { Type = type, ReuseTime = director.GameSettings.GetScaryObjectReuseTime(type), NextActivation = 0 };
                 m_ActivationData.Add(data);
             }

@@ -156,7 +156,7 @@ namespace Game.Gameplay
 
             m_Player = null;
             // Requires the cache to have set ReturnToCache; if it is unset this throws.
-            m_ReturnToCache((ICacheableObject)this);
+            m_ReturnToCache(this);
         }
 
         //---------------------------------------------------------
@@ -238,7 +238,7 @@ namespace Game.Gameplay
             m_Player.DisableMovement();
             m_Player.IsInsideTrap = true;
 
-            Messages.Send(MessageID.Noise.Appeared, (IAttractivePoint)this);
+            Messages.Send(MessageID.Noise.Appeared, this);
             this.PlaySound(m_Sounds.Triggered);
             m_IsFinished = true;
         }

@@ -215,7 +215,7 @@ namespace Game.Gameplay
             {
                 // Asks the cache for m_PrecacheAmount instances of each prefab's ID; with two
                 // prefabs and the default of 6, that requests six for each ID.
-                ICacheableObject prefab = (ICacheableObject)m_Prefabs[i];
+                ICacheableObject prefab = m_Prefabs[i];
                 m_Cache.CreateItems(prefab.ID, m_PrecacheAmount);
             }
         }

@@ -30,8 +30,7 @@ namespace Game.Gameplay.AI {
         return;
       }
 
-      var finished = m_InteractiveObject.Interact(enemy);
-      if (!finished) {
+      if (!m_InteractiveObject.Interact(enemy)) {
         return;
       }
 

@@ -104,9 +104,7 @@ namespace Game.Gameplay.AI
           
 			float dotRes = Vector3.Dot(camForward.normalized, toObj.normalized);
         
-			bool isOut = dotRes < 0f;
-
-			return !isOut;
+			return dotRes >= 0f;
 		}
 		
 		/// <summary>
