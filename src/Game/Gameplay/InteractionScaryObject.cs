@@ -52,7 +52,6 @@ namespace Game.Gameplay
         {
             // Close needs the door open and Open needs it closed, so a scare never sets a state
             // the door is already in.
-            bool isOpen = true;
 
             if (!base.GetIsActivationReady())
             {
@@ -67,7 +66,7 @@ namespace Game.Gameplay
 
             if (m_OpenType == EOpenActionType.Close)
             {
-                return openable.IsOpen == isOpen;
+                return openable.IsOpen;
             }
 
             if (m_OpenType == EOpenActionType.Open)

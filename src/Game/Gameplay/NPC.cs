@@ -250,9 +250,9 @@ namespace Game.Gameplay {
         yield break;
       }
       else {
-        // A closed door that does not finish opening ends the attempt; OnUpdate retries.
-        var finished = door.Interact(this);
-        if (!finished) {
+        // A closed door that refuses the interaction ends the attempt; OnUpdate retries.
+        var interacted = door.Interact(this);
+        if (!interacted) {
           yield return null;
           m_OffMeshLinkCoroutine = null;
           yield break;

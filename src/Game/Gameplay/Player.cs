@@ -283,10 +283,10 @@ namespace Game.Gameplay {
 
       SetMovementSpeed(GameplayDirector.GameSettings.Player.WalkSpeed);
 
-      Quaternion r1 = Quaternion.LookRotation(VectorExtensions.To2D(transform.forward));
-      Quaternion r2 = Quaternion.LookRotation(VectorExtensions.To2D(spawnPoint.Forward));
-      // A 360 degree step always reaches r2, so this snaps to the spawn point's flat heading.
-      Quaternion rotation = Quaternion.RotateTowards(r1, r2, 360.0f);
+      Quaternion currentRotation = Quaternion.LookRotation(VectorExtensions.To2D(transform.forward));
+      Quaternion targetRotation = Quaternion.LookRotation(VectorExtensions.To2D(spawnPoint.Forward));
+      // A 360 degree step always reaches targetRotation, so this snaps to the spawn point's flat heading.
+      Quaternion rotation = Quaternion.RotateTowards(currentRotation, targetRotation, 360.0f);
       transform.rotation = rotation;
     }
 
@@ -312,7 +312,6 @@ namespace Game.Gameplay {
       bool isRotated = false;
       float duration = 1.0f;
       var targetDir = toTransform.position - transform.position;
-      float totalAngle = Vector3.Angle(Forward.normalized, targetDir);
 
       ResetPlayerCamera();
 
@@ -341,10 +340,10 @@ namespace Game.Gameplay {
     }
 
     private Quaternion RotateToDirection(Vector3 targetDir, float deltaTime) {
-      Quaternion r1 = Quaternion.LookRotation(transform.forward.To2D());
-      Quaternion r2 = Quaternion.LookRotation(targetDir.To2D());
+      Quaternion currentRotation = Quaternion.LookRotation(transform.forward.To2D());
+      Quaternion targetRotation = Quaternion.LookRotation(targetDir.To2D());
       // Lerp at 10 times deltaTime covers about a sixth of the gap per frame at 60 fps.
-      return Quaternion.Lerp(r1, r2, 10 * deltaTime);
+      return Quaternion.Lerp(currentRotation, targetRotation, 10 * deltaTime);
     }
 
     private bool GetCanStand() {

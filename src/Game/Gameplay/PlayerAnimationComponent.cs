@@ -37,9 +37,7 @@ namespace Game.Gameplay
 
         public bool IsMoving
         {
-            // The trailing "== true" binds only to m_IsWalkingRight; the result is a plain OR of
-            // the three flags.
-            get { return m_IsWalking || m_IsWalkingLeft || m_IsWalkingRight == true; }
+            get { return m_IsWalking || m_IsWalkingLeft || m_IsWalkingRight; }
         }
 
         protected override void OnInitialize(Agent agent)
@@ -96,7 +94,7 @@ namespace Game.Gameplay
             m_IsWalkingLeft = m_MoveVector.x < 0f;
             // Diagonal input sets both IsWalking and one side flag, e.g. (1, 1) gives IsWalking
             // and IsWalkingRight.
-            m_IsWalking = moveForward || moveBackward == true;
+            m_IsWalking = moveForward || moveBackward;
         }
 
         private void UpdateMoveAnim(Animator animator)

@@ -84,8 +84,7 @@ namespace Game.Gameplay
 
         public Enemy SpawnEnemy()
 		{
-			// Picks from player or enemy points at random; an empty list leaves the outcome to
-			// GetRandomItem.
+			// Picks an enemy point at random; an empty list leaves the outcome to GetRandomItem.
 			var spawnPoint = m_EnemySpawnPoints.GetRandomItem();
 			
             if(Enemy == null) {

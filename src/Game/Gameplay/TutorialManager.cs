@@ -447,7 +447,7 @@ namespace Game.Gameplay
             // unregister from input events
             InputController controller = GameplayDirector.InputController;
             // Removal works because delegates made from the same method on the same instance
-            // compare equal, so Messages.Remove finds the pairs added in RegisterListeners.
+            // compare equal, so the listener lists find the pairs added in RegisterListeners.
             controller.UnregisterMoveListener(OnPlayerMove);
             controller.UnregisterLookListener(OnPlayerLook);
 
@@ -539,7 +539,7 @@ namespace Game.Gameplay
         }
 
         /// <summary>
-        /// Sets tutorial on demand
+        /// Marks the tutorial of the given type finished
         /// </summary>
         private void FinishTutorial(ETutorialType type)
         {

@@ -23,7 +23,7 @@ namespace Game.Settings
         public float AISpeedBonus;
         public float CrackingFloorChance;
         /// <summary>
-        /// In seconds if the consumer treats it so; 60 by default.
+        /// Seconds before a knocked-down enemy reanimates; 60 by default.
         /// </summary>
         public int EnemyRespawnTime = 60;
 

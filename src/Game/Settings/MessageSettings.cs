@@ -5,8 +5,7 @@ using UnityEngine;
 namespace Game.Settings
 {
     /// <summary>
-    /// One timed message; Text and TextID are both kept, and which wins is up to the reader of this
-    /// data.
+    /// One timed message; the HUD shows the text of TextID.
     /// </summary>
     [Serializable]
     public class MessageSettings

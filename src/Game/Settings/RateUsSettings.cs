@@ -3,8 +3,8 @@ using UnityEngine;
 namespace Game.Settings
 {
     /// <summary>
-    /// Prompt timing; PostponeDays is a day count, DisplayAfter a count whose unit the consumer
-    /// defines.
+    /// Prompt timing, both in attempts: DisplayAfter before the first prompt, PostponeDays after
+    /// "Later".
     /// </summary>
     [System.Serializable]
     public class RateUsSettings
